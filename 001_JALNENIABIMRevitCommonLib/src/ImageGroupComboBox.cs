@@ -1,0 +1,112 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace JALNENIA.BIM.RevitCommonLib
+{
+    /// <summary>
+    /// Owner-drawn list with 20 px rows showing a gray "[n]" label, the ImageList image at +22 px,
+    /// then the text at +46 px, bold when Bold is set.
+    /// </summary>
+    public class ImageGroupComboBox : ComboBox
+    {
+        private ImageList imgs = new ImageList();
+        public ImageGroupComboBox() : base()
+        {
+            InitializeComponent();
+            // These must follow InitializeComponent, which sets ItemHeight to 12; this line then
+            // overrides it with 20.
+            DropDownStyle = ComboBoxStyle.DropDownList;
+            DrawMode = DrawMode.OwnerDrawVariable;
+            ItemHeight = 20;
+        }
+
+        public ImageList ImageList
+        {
+            set { imgs = value; }
+            get { return imgs; }
+        }
+
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            e.DrawBackground();
+            if (e.Index < 0)
+            {
+                return;
+            }
+            var size = new Size(0, e.Font.Height - 2);
+            var back = new Rectangle(e.Bounds.Location, size);
+            var imageback = new Rectangle(new Point(e.Bounds.Location.X + 22, e.Bounds.Location.Y), size);
+            var text = new Rectangle(new Point(back.Location.X + 46, back.Location.Y), size);
+            if (IsHandleCreated)
+            {
+                try
+                {
+                    e.Graphics.DrawString(" ", Font, new SolidBrush(e.BackColor), back);
+                    e.Graphics.DrawString(" ", Font, new SolidBrush(e.BackColor), imageback);
+                }
+                catch { }
+                var item = (ImageGroupComboBoxItem)Items[e.Index];
+                switch(item.ImageIndex)
+                {
+                    default:
+                        // The label is ImageIndex plus one, so index 0 shows "[1]" and -1 shows
+                        // "[0]".
+                        e.Graphics.DrawString("[" + (item.ImageIndex+1).ToString() + "]", Font, new SolidBrush(Color.Gray), back);
+                        break;
+                }
+                // A non-negative ImageIndex must be below ImageList.Images.Count.
+                if (item.ImageIndex > -1)
+                {
+                    e.Graphics.DrawImageUnscaled(imgs.Images[item.ImageIndex], imageback.Location);
+                }
+                e.Graphics.DrawString(item.Text, new Font(Font.FontFamily,Font.Size ,item.Bold?FontStyle.Bold:FontStyle.Regular), new SolidBrush(item.ForeColor), text);
+            }
+        }
+
+        protected override void OnMeasureItem(MeasureItemEventArgs e)
+        {
+            // Every row is measured at DropDownWidth by 20 px.
+            e.ItemWidth = DropDownWidth;
+            e.ItemHeight = 20;
+        }
+
+        protected override void OnDropDown(EventArgs e)
+        {
+            var items = Items;
+            var maxwidth = 0;
+            foreach (object o in items)
+            {
+                maxwidth = Math.Max(maxwidth, base.CreateGraphics().MeasureString(((ImageGroupComboBoxItem)o).Text, Font).ToSize().Width);
+            }
+            DropDownWidth = maxwidth + 60;
+            base.OnDropDown(e);
+        }
+
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            if (SelectedItem != null)
+            {
+                // All items must be ImageGroupComboBoxItem, or item is null here. Items with no
+                // image (-1) move the selection down with a Down key press.
+                ImageGroupComboBoxItem item = SelectedItem as ImageGroupComboBoxItem;
+                if (item.ImageIndex == -1)
+                {
+                    SendKeys.Send("{Down}");
+                }
+            }
+        }
+
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            // 
+            // ImageGroupComboBox
+            // 
+            this.ItemHeight = 12;
+            this.ResumeLayout(false);
+
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Windows.Forms;
+using Autodesk.Revit.UI;
+
+namespace JALNENIA.BIM.RevitCommonLib
+{
+    /// <summary>
+    /// DataGridView with a five-item right-click menu. The menu handlers and the virtual hooks are
+    /// all empty here.
+    /// </summary>
+    public class LzDataGridView : DataGridView
+    {
+        private ContextMenuStrip strip;
+
+        public LzDataGridView()
+        {
+            IntialLzDataGridView();
+        }
+
+        /// <summary>
+        /// 初始化产品表格
+        /// </summary>
+        private void IntialLzDataGridView()
+        {
+            strip = new ContextMenuStrip();
+            ToolStripButton butt1 = new ToolStripButton("Add");
+            ToolStripButton butt2 = new ToolStripButton("Cut");
+            ToolStripButton butt3 = new ToolStripButton("Copy");
+            ToolStripButton butt4 = new ToolStripButton("Stick");
+            ToolStripButton butt5 = new ToolStripButton("Delete");
+            butt1.Click += new EventHandler(LzDataGridView_AddClick);
+            butt2.Click += new EventHandler(LzDataGridView_CopyClick);
+            butt3.Click += new EventHandler(LzDataGridView_StickClick);
+            butt4.Click += new EventHandler(LzDataGridView_CutClick);
+            butt5.Click += new EventHandler(LzDataGridView_DeleteClick);
+
+            this.strip.Items.Add(butt1);
+            this.strip.Items.Add(butt2);
+            this.strip.Items.Add(butt3);
+            this.strip.Items.Add(butt4);
+            this.strip.Items.Add(butt5);
+            // The menu is shown from MouseUp rather than through the ContextMenuStrip property, so
+            // the right-click check below decides when it appears.
+            this.MouseUp += new MouseEventHandler(LzDataGridView_MouseUp);
+        }
+        /// <summary>
+        /// 弹出菜单的设置
+        /// </summary>
+        public ContextMenuStrip Strip
+        {
+            // Exposes the menu so callers can add items or attach their own handlers.
+            get { return strip; }
+        }
+
+        private void LzDataGridView_MouseUp(object sender, MouseEventArgs e)
+        {
+
+            if (e.Button == MouseButtons.Right)
+            {
+                // Show(control, point) takes coordinates relative to this grid, so the menu opens
+                // at the cursor.
+                this.Strip.Show(this, new System.Drawing.Point(e.X, e.Y));
+            }
+
+        }
+
+        /// <summary>
+        /// Overridable hooks, empty by default; subclasses override them.
+        /// </summary>
+        protected virtual void AddClick()
+        {
+        }
+
+        protected virtual void CutClick()
+        {
+        }
+
+        protected virtual void CopyClick()
+        {
+        }
+
+        protected virtual void StickClick()
+        {
+        }
+
+        protected virtual void DeleteClick()
+        {
+        }
+
+        private void LzDataGridView_AddClick(object sender, EventArgs e)
+        {
+    
+        }
+
+        private void LzDataGridView_CopyClick(object sender, EventArgs e)
+        {
+    
+        }
+
+        private void LzDataGridView_StickClick(object sender, EventArgs e)
+        {
+            
+        }
+
+        private void LzDataGridView_CutClick(object sender, EventArgs e)
+        {
+            
+        }
+
+        private void LzDataGridView_DeleteClick(object sender, EventArgs e)
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,141 @@
+using System;
+using System.Windows.Forms;
+
+
+namespace JALNENIA.BIM.RevitCommonLib
+{
+    /// <summary>
+    /// Keeps its own menu. The strip field and the Strip property hide the base ones, so code
+    /// holding a base-class reference gets the base menu.
+    /// </summary>
+    public class LzDataGridViewLevel : LzDataGridView
+    {
+        private ContextMenuStrip strip;
+
+        public LzDataGridViewLevel()
+        {
+            strip = new ContextMenuStrip();
+            ToolStripButton butt1 = new ToolStripButton("Add");
+            ToolStripButton butt2 = new ToolStripButton("Cut");
+            ToolStripButton butt3 = new ToolStripButton("Copy");
+            ToolStripButton butt4 = new ToolStripButton("Stick");
+            ToolStripButton butt5 = new ToolStripButton("Delete");
+            butt1.Click += new EventHandler(LzDataGridViewLevel_AddClick);
+            butt2.Click += new EventHandler(LzDataGridViewLevel_CutClick);
+            butt3.Click += new EventHandler(LzDataGridViewLevel_CopyClick);
+            butt4.Click += new EventHandler(LzDataGridViewLevel_StickClick);
+            butt5.Click += new EventHandler(LzDataGridViewLevel_DeleteClick);
+
+            this.strip.Items.Add(butt1);
+            this.strip.Items.Add(butt2);
+            this.strip.Items.Add(butt3);
+            this.strip.Items.Add(butt4);
+            this.strip.Items.Add(butt5);
+        }
+
+        /// <summary>
+        /// 弹出菜单的设置
+        /// </summary>
+        public new ContextMenuStrip Strip
+        {
+            get { return strip; }
+        }
+
+        private void LzDataGridViewLevel_MouseUp(object sender, MouseEventArgs e)
+        {
+
+            if (e.Button == MouseButtons.Right)
+            {
+                Strip.Show(this, new System.Drawing.Point(e.X, e.Y));
+            }
+
+        }
+
+        /// <summary>
+        /// Right clicks never reach base.OnMouseUp, so the base MouseUp handler and the base menu
+        /// do not fire for this grid. Other buttons get normal processing.
+        /// </summary>
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+
+            if (e.Button == MouseButtons.Right)
+            {
+                // The menu opens only when no row from App.levelDisplayedIndex onward reports a
+                // missing value.
+                if (this.HaveNullValue())
+                {
+
+                }
+                else
+                    Strip.Show(this, new System.Drawing.Point(e.X, e.Y));
+            }
+            else
+            {
+                base.OnMouseUp(e);
+            }
+        }
+
+
+        private void LzDataGridViewLevel_DeleteClick(object sender, EventArgs e)
+        {
+
+
+        }
+        private void LzDataGridViewLevel_AddClick(object sender, EventArgs e)
+        {
+
+        }
+        private void LzDataGridViewLevel_CutClick(object sender, EventArgs e)
+        {
+
+        }
+        private void LzDataGridViewLevel_CopyClick(object sender, EventArgs e)
+        {
+
+        }
+        private void LzDataGridViewLevel_StickClick(object sender, EventArgs e)
+        {
+
+        }
+        protected override void AddClick()
+        {
+
+        }
+
+        protected override void CopyClick()
+        {
+
+
+
+        }
+
+        protected override void CutClick()
+        {
+
+        }
+
+        protected override void DeleteClick()
+        {
+
+
+        }
+
+        private bool HaveNullValue(int index)
+        {
+            // Throws if the grid has no column named Level_Description.
+            string levelName = this["Level_Description", index].Value as string;
+          
+            return false;
+        }
+
+        private bool HaveNullValue()
+        {
+            // If App.levelDisplayedIndex is at or beyond RowCount, the loop does not run and the
+            // result is false.
+            for (int i = App.levelDisplayedIndex; i < this.RowCount; i++)
+                if (HaveNullValue(i))
+                    return true;
+            return false;
+        }
+    }
+}

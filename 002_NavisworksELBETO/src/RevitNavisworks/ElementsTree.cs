@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace RevitNavisworks
+{
+    /// <summary>
+    /// Recursive tree node; a leaf has an empty or null Cid list.
+    /// </summary>
+    public struct ElementsTree
+    {
+        [JsonProperty(PropertyName = "Id")]
+        public string m_strID;          //ModelItem的ID号
+
+        [JsonProperty(PropertyName = "Txt")]
+        public string m_strText;        // 节点在树中的名称
+        
+        [JsonProperty(PropertyName = "IsE")]
+        public bool m_bIsEle;           //节点是否是构件（族实例）
+        
+        /// <summary>
+        /// Holds four numbers: the centre x, y, z, then the radius.
+        /// </summary>
+        [JsonProperty(PropertyName = "sphere")]
+        public double[] m_sphere;       //节点的中心坐标及半径
+
+        [JsonProperty(PropertyName = "box")]
+        public double[] m_box;          //节点对应的BoundingBox的4个坐标，X轴负向最小，X轴正向最大，Y周负向最小，Z周负向最小
+
+        [JsonProperty(PropertyName = "Cid")]
+        public List<ElementsTree> m_listEleTreeCid;     //子节点的列表
+    };
+}
