@@ -1,9 +1,6 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using JALNENIA.BIM.RevitCommonLib.BLL;
-using JALNENIA.BIM.RevitCommonLib.Model;
-using JALNENIA.BIM.RevitCommonLib.UI;
 using Microsoft.Win32;
 using System.Windows;
 using System.Windows.Forms;
@@ -21,9 +18,9 @@ namespace JALNENIA.BIM.RevitCommonLib
 
 		public override Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
 		{
-            RevitLogger.Debug("test zip");
+            LZLogger.DebugLog("test zip", null);
              FileUtilsLib.CompressFile("d:/test/ggg", "d:/test/gggggg");
-            RevitLogger.Debug("test zip3");
+            LZLogger.DebugLog("test zip3", null);
 
             // The form is hosted as the Content of a plain 800 x 600 WPF window.
             FloorPsgJqForm dlg1 = new FloorPsgJqForm();

@@ -25,12 +25,6 @@ namespace JALNENIA.BIM.RevitCommonLib
         public Autodesk.Revit.DB.Element MarkElement;
     }
 
-    public enum PassLogic
-    {
-        Or = 0,
-        And = 1,
-    }
-
     public enum RibbonItemType
     {
         TextBox = 0,
@@ -45,12 +39,16 @@ namespace JALNENIA.BIM.RevitCommonLib
         RadioButtonGroup = 9,
         Separator = 10,
         SlidOut = 11,
+        None = 12,
     }
 
     public enum SearchMode
     {
         Folder = 0,
         File = 1,
+        DataBase = 2,
+        NeglectCase = 3,
+        NeglectAll = 4,
     }
 
     /// <summary>

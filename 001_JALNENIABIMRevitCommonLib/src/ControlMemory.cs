@@ -23,7 +23,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// <summary>
         /// Keyed by control Name; adding a second control with the same name throws in Add.
         /// </summary>
-        Dictionary<string, Control> _memory;
+        internal Dictionary<string, Control> _memory;
         /// <summary>
         /// 用于对窗口上的控件的控制状态进行记录，以便于在下次启动窗口时加载之前的控制状态。
         /// </summary>

@@ -245,6 +245,31 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// Appends one item per family that has a category, wrapping it in FittingFamily. Existing
         /// items are not cleared.
         /// </summary>
+        private Func<ElementType, string> m_groupKeySelector;
+
+        public void SetGroupKeySelector(Func<ElementType, string> keySelector)
+        {
+            m_groupKeySelector = keySelector;
+        }
+
+        /// <summary>
+        /// Puts the listed types under one header item (GroupIndex 0) per group key, each type as an
+        /// item holding it in Tag and grouped by its category.
+        /// </summary>
+        public void Rebuild()
+        {
+            var types = Items.OfType<ElementType>().ToList();
+            Items.Clear();
+            foreach (var group in types.GroupBy(m_groupKeySelector))
+            {
+                Items.Add(new GroupComboBoxItem(group.Key, 0));
+                foreach (var type in group)
+                {
+                    Items.Add(new GroupComboBoxItem(type.Name, type.Category == null ? -2 : type.Category.Id.IntegerValue, false, Color.Black, type));
+                }
+            }
+        }
+
         public void SetItems(List<Family> families, bool isNull)
         {
             foreach (var i in families)

@@ -19,6 +19,16 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         public ImageGroupComboBoxItem() { }
 
+        /// <summary>
+        /// A type as a list item: its name in black, no image, the type in Tag, its family as group.
+        /// </summary>
+        public static explicit operator ImageGroupComboBoxItem(Autodesk.Revit.DB.ElementType type)
+        {
+            return new ImageGroupComboBoxItem { Text = type.Name, ForeColor = Color.Black, ImageIndex = -1, Tag = type, FamilyGroupItemName = type.FamilyName };
+        }
+
+        public string FamilyGroupItemName { get; set; }
+
         public Color ForeColor
         {
             get { return forecolor; }

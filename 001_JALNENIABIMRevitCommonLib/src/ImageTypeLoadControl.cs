@@ -33,7 +33,9 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// <summary>
         /// 所有Item
         /// </summary>
-        public IEnumerable<ImageGroupComboBoxItem> Items { get { return this.imageGroupComboBox1.Items; } }
+        public IEnumerable<ImageGroupComboBoxItem> Items { get { return this.imageGroupComboBox1.Items.Cast<ImageGroupComboBoxItem>(); } }
+        public System.Windows.Forms.ComboBox ListComboBox { get { return this.imageGroupComboBox1; } }
+        public ImageTypeButtonViewer ListButtonViewer { get { return new ImageTypeButtonViewer(this.imageGroupComboBox1); } }
         #endregion
 
         #region 公开方法
@@ -167,7 +169,8 @@ namespace JALNENIA.BIM.RevitCommonLib
         {
             // Returns null when nothing is selected or when the selected item is not an
             // ElementType.
-            return this.imageGroupComboBox1.SelectedItem as ElementType;
+            ImageGroupComboBoxItem item = this.imageGroupComboBox1.SelectedItem as ImageGroupComboBoxItem;
+            return item == null ? null : item.Tag as ElementType;
         }
         #endregion
 

@@ -283,6 +283,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         }
 
         private ControlMemory _conMem;
+        private ControlMemory ConMem { get { return _conMem ?? (_conMem = new ControlMemory(this, ConMemPath)); } }
         public string ConMemPath;
 
         public void RememberControl(Control control)
@@ -291,7 +292,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             // with the same name replaces the earlier one.
             if (control.Name != "")
             {
-                _conMem._conMemDict[control.Name] = (Control)control;
+                ConMem._memory[control.Name] = (Control)control;
             }
         }
 
@@ -306,7 +307,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         public void SaveKeyValue<T>(string key, T value)
         {
             // The value is stored as its ToString text; a null reference value throws here.
-            _conMem.SaveStrToKey(key, value.ToString());
+            ConMem.SaveKeyValue(key, value.ToString());
         }
 
         public void SaveKeyValue(Dictionary<string, string> keyValueMap)
@@ -319,7 +320,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         public string LoadValueByKey(string key)
         {
-            return _conMem.GetStrFromKey(key);
+            return ConMem.LoadValueByKey(key);
         }
 
         public Dictionary<string, string> LoadValueByKey(params string[] keys)

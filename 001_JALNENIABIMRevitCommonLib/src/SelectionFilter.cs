@@ -48,7 +48,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 			if (element == null || element.Category == null)
 				return false;
 
-			if (validator == null || validator(element))
+			if (validator == null || validator.Validate(element))
 			{
 				// Listed categories decide alone; the predicate is used only when none are listed,
 				// and with neither every element passes.

@@ -64,7 +64,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         {
             if (gcmbSymbol.SelectedItem != null)
             {
-                return gcmbSymbol.SelectedItem as ElementType;
+                return ((GroupComboBoxItem)gcmbSymbol.SelectedItem).Tag as ElementType;
             }
             return null;
         }
