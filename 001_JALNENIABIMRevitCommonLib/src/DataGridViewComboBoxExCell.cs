@@ -18,7 +18,9 @@ namespace JALNENIA.BIM.RevitCommonLib
 		{
 			public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
 			{
-				base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+				// Mono's text box cell puts its own text box in place of EditType here, so it is skipped there.
+				if (Type.GetType("Mono.Runtime") == null)
+					base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 				// The cast depends on EditType returning GroupComboBox.
 				GroupComboBox comboBox = (GroupComboBox)DataGridView.EditingControl;
 				comboBox.Font = DataGridView.Font;

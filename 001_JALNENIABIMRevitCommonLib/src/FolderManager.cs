@@ -76,7 +76,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 
                     string filePath = sr.ReadLine();
 
-                    if (File.Exists(filePath))
+                    if (Directory.Exists(filePath))
                     {
                         double totalRfaCount = Convert.ToDouble(sr.ReadLine());
 
@@ -97,7 +97,11 @@ namespace JALNENIA.BIM.RevitCommonLib
 
                 string rootPath = RootPath;
 
-                FillPath(ref rootPath, sw);
+                // The cache holds the root, then the count of family files, then their paths.
+                StringWriter paths = new StringWriter();
+                FillPath(ref rootPath, paths);
+                sw.WriteLine(paths.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Length);
+                sw.Write(paths);
 
                 sw.Close();
             }
@@ -178,7 +182,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void FillPath(ref string father, StreamWriter sw)
+        private void FillPath(ref string father, TextWriter sw)
         {
             string[] chids = Directory.GetDirectories(father);
 
@@ -242,7 +246,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 
                 string filePath = sr.ReadLine();
 
-                if (File.Exists(filePath))
+                if (Directory.Exists(filePath))
                 {
                     int totalRfaCount = Convert.ToInt32(sr.ReadLine());
 

@@ -14,7 +14,7 @@ namespace JALNENIA.BIM.RevitCommonLib
     /// usually a Revit category id, before the text. OnDrawItem runs only when the caller sets an
     /// owner-draw DrawMode.
     /// </summary>
-    public class GroupComboBox : ComboBox
+    public class GroupComboBox : ComboBox, IDataGridViewEditingControl
     {
         private int leftShrink;
 
@@ -203,6 +203,9 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
+            base.OnSelectedIndexChanged(e);
+            EditingControlValueChanged = true;
+            EditingControlDataGridView?.NotifyCurrentCellDirty(true);
             if (SelectedItem != null)
             {
                 GroupComboBoxItem item = ((GroupComboBoxItem)SelectedItem);
@@ -245,6 +248,52 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// Appends one item per family that has a category, wrapping it in FittingFamily. Existing
         /// items are not cleared.
         /// </summary>
+        #region IDataGridViewEditingControl: the box edits a DataGridViewComboBoxExCell, its text as the value
+
+        public DataGridView EditingControlDataGridView { get; set; }
+
+        public object EditingControlFormattedValue
+        {
+            get { return Text; }
+            set { Text = value as string; }
+        }
+
+        public int EditingControlRowIndex { get; set; }
+
+        public bool EditingControlValueChanged { get; set; }
+
+        public Cursor EditingPanelCursor
+        {
+            get { return Cursors.Default; }
+        }
+
+        public bool RepositionEditingControlOnValueChange
+        {
+            get { return false; }
+        }
+
+        public void ApplyCellStyleToEditingControl(DataGridViewCellStyle dataGridViewCellStyle)
+        {
+            Font = dataGridViewCellStyle.Font;
+        }
+
+        public bool EditingControlWantsInputKey(Keys keyData, bool dataGridViewWantsInputKey)
+        {
+            Keys key = keyData & Keys.KeyCode;
+            return key == Keys.Up || key == Keys.Down || key == Keys.Enter || !dataGridViewWantsInputKey;
+        }
+
+        public object GetEditingControlFormattedValue(DataGridViewDataErrorContexts context)
+        {
+            return Text;
+        }
+
+        public void PrepareEditingControlForEdit(bool selectAll)
+        {
+        }
+
+        #endregion
+
         private Func<ElementType, string> m_groupKeySelector;
 
         public void SetGroupKeySelector(Func<ElementType, string> keySelector)

@@ -86,6 +86,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
+            base.OnSelectedIndexChanged(e);
             if (SelectedItem != null)
             {
                 // All items must be ImageGroupComboBoxItem, or item is null here. Items with no

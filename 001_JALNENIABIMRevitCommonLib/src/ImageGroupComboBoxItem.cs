@@ -20,11 +20,12 @@ namespace JALNENIA.BIM.RevitCommonLib
         public ImageGroupComboBoxItem() { }
 
         /// <summary>
-        /// A type as a list item: its name in black, no image, the type in Tag, its family as group.
+        /// A type as a list item: its name in black, the control's first image, the type in Tag, its
+        /// family as group.
         /// </summary>
         public static explicit operator ImageGroupComboBoxItem(Autodesk.Revit.DB.ElementType type)
         {
-            return new ImageGroupComboBoxItem { Text = type.Name, ForeColor = Color.Black, ImageIndex = -1, Tag = type, FamilyGroupItemName = type.FamilyName };
+            return new ImageGroupComboBoxItem { Text = type.Name, ForeColor = Color.Black, ImageIndex = 0, Tag = type, FamilyGroupItemName = type.FamilyName };
         }
 
         public string FamilyGroupItemName { get; set; }

@@ -168,8 +168,8 @@ namespace JALNENIA.BIM.RevitCommonLib
         #region constructor
         public ImageListButton()
         {
-            InitializeComponent();
             this.m_buttonList = new List<ImgButton>(32);
+            InitializeComponent();
         }
         #endregion
 

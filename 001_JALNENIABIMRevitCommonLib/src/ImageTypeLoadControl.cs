@@ -188,6 +188,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         public ImageTypeLoadControl()
         {
             InitializeComponent();
+            this.imageGroupComboBox1.ImageList.Images.Add(Resources.Resource.IF_NO_THUMBNAIL);
         }
 
         #region 私有方法
@@ -237,7 +238,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                 string upperKey = (this.m_searchKey ?? string.Empty).ToUpperInvariant();
                 FilteredElementCollector collector = new FilteredElementCollector(this.m_doc).OfClass(typeof(ElementType));
                 var types = from ElementType f in collector
-                            where f.Category != null && f.Category.Id.IntegerValue == this.m_categoryValue
+                            where (this.m_categoryValue == -10000 || f.Category != null && f.Category.Id.IntegerValue == this.m_categoryValue)
                             && f.Name.ToUpperInvariant().Contains(upperKey)
                             select f;
                 if (this.m_rules == null)

@@ -29,9 +29,9 @@ namespace JALNENIA.BIM.RevitCommonLib
             ToolStripButton butt4 = new ToolStripButton("Stick");
             ToolStripButton butt5 = new ToolStripButton("Delete");
             butt1.Click += new EventHandler(LzDataGridView_AddClick);
-            butt2.Click += new EventHandler(LzDataGridView_CopyClick);
-            butt3.Click += new EventHandler(LzDataGridView_StickClick);
-            butt4.Click += new EventHandler(LzDataGridView_CutClick);
+            butt2.Click += new EventHandler(LzDataGridView_CutClick);
+            butt3.Click += new EventHandler(LzDataGridView_CopyClick);
+            butt4.Click += new EventHandler(LzDataGridView_StickClick);
             butt5.Click += new EventHandler(LzDataGridView_DeleteClick);
 
             this.strip.Items.Add(butt1);
@@ -89,27 +89,27 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         private void LzDataGridView_AddClick(object sender, EventArgs e)
         {
-    
+            AddClick();
         }
 
         private void LzDataGridView_CopyClick(object sender, EventArgs e)
         {
-    
+            CopyClick();
         }
 
         private void LzDataGridView_StickClick(object sender, EventArgs e)
         {
-            
+            StickClick();
         }
 
         private void LzDataGridView_CutClick(object sender, EventArgs e)
         {
-            
+            CutClick();
         }
 
         private void LzDataGridView_DeleteClick(object sender, EventArgs e)
         {
-            
+            DeleteClick();
         }
     }
 }

@@ -78,24 +78,23 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         private void LzDataGridViewLevel_DeleteClick(object sender, EventArgs e)
         {
-
-
+            DeleteClick();
         }
         private void LzDataGridViewLevel_AddClick(object sender, EventArgs e)
         {
-
+            AddClick();
         }
         private void LzDataGridViewLevel_CutClick(object sender, EventArgs e)
         {
-
+            CutClick();
         }
         private void LzDataGridViewLevel_CopyClick(object sender, EventArgs e)
         {
-
+            CopyClick();
         }
         private void LzDataGridViewLevel_StickClick(object sender, EventArgs e)
         {
-
+            StickClick();
         }
         protected override void AddClick()
         {
@@ -124,8 +123,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         {
             // Throws if the grid has no column named Level_Description.
             string levelName = this["Level_Description", index].Value as string;
-          
-            return false;
+            return string.IsNullOrEmpty(levelName);
         }
 
         private bool HaveNullValue()

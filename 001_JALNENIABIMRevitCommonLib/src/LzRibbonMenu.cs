@@ -158,6 +158,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             else if (itemNode.Name.LocalName != "separator")
             {
                 var item = panel.AddItem(CreateRibbonItemData(itemNode));
+                if (item is PulldownButton pulldownButton) FillPulldownButton(pulldownButton, itemNode);
                 SetRibbonItemInfo(item, itemNode);
             }
         }

@@ -32,7 +32,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         {
             InitializeComponent();
             // 选中所有视图名
-            lstViewPlan.DataSource = new BindingSource(viewMap.Keys.Where(k => !k.Contains("详图")), null);
+            lstViewPlan.DataSource = new BindingSource(viewMap.Keys.Where(k => !k.Contains("详图")).ToList(), null);
             
             lstViewPlan.DoubleClick += new EventHandler(lstViewPlan_DoubleClick);
         }

@@ -48,9 +48,11 @@ namespace JALNENIA.BIM.RevitCommonLib
             {
                 // The form runs its own message loop on a separate thread, so it keeps painting
                 // while the calling thread is busy.
+                ManualResetEvent created = new ManualResetEvent(false);
                 m_instanceCaller = new Thread(new ThreadStart(delegate
                 {
                     m_instance = new ProgressBarForm();
+                    m_instance.HandleCreated += delegate { created.Set(); };
                     // Until the new thread reaches this line, Stop and ShowMessage find null and
                     // do nothing.
                     m_instance.IsStarted = true;
@@ -59,6 +61,8 @@ namespace JALNENIA.BIM.RevitCommonLib
                 // A background thread, so an open window does not keep the process alive.
                 m_instanceCaller.IsBackground = true;
                 m_instanceCaller.Start();
+                // Start returns once the window exists, so ShowMessage and Stop reach it.
+                created.WaitOne();
             }
         }
 

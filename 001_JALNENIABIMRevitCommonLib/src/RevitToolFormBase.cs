@@ -271,6 +271,9 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         protected override void OnLoad(EventArgs e)
         {
+            // Remembered controls get their saved values back before the Load handlers run.
+            _conMem?.LoadControlStates();
+            SetMouseEvents(this);
             base.OnLoad(e);
         }
 
@@ -280,6 +283,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         protected override void OnClosing(CancelEventArgs e)
         {
             base.OnClosing(e);
+            _conMem?.SaveControlStates();
         }
 
         private ControlMemory _conMem;

@@ -35,11 +35,14 @@ namespace Autodesk.Revit.UI
 
     public class UIApplication
     {
-        private UIDocument m_active;
         public UIApplication(Autodesk.Revit.ApplicationServices.Application application) { Application = application; }
         public Autodesk.Revit.ApplicationServices.Application Application { get; }
-        /// <summary>Setter: host side, the document the user has open.</summary>
-        public UIDocument ActiveUIDocument { get => m_active; set { m_active = value; if (value != null) value.Application = this; } }
+        /// <summary>Setter: host side, the document the user has open in the session.</summary>
+        public UIDocument ActiveUIDocument
+        {
+            get => Application.ActiveUIDocument;
+            set { Application.ActiveUIDocument = value; if (value != null) value.Application = this; }
+        }
         public void CreateRibbonTab(string tabName) => Ribbon.CreateTab(Application, tabName);
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName) => Ribbon.CreatePanel(Application, tabName, panelName);
         public List<RibbonPanel> GetRibbonPanels(string tabName) => Ribbon.GetPanels(Application, tabName);

@@ -234,6 +234,7 @@ namespace Autodesk.Revit.ApplicationServices
         public string VersionNumber { get; set; } = "2020";
         public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
         internal void OnDocumentClosing(Autodesk.Revit.DB.Document document) => DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(document));
+        internal Autodesk.Revit.UI.UIDocument ActiveUIDocument { get; set; }
         internal Dictionary<string, List<Autodesk.Revit.UI.RibbonPanel>> RibbonTabs { get; } = new Dictionary<string, List<Autodesk.Revit.UI.RibbonPanel>>();
     }
 }
