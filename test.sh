@@ -7,7 +7,9 @@ dotnet build JALNENIA.sln -nologo -v q -clp:ErrorsOnly || { echo "0 passed, 1 fa
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 passed=0; failed=0
 for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
-    out=$(xvfb-run -a mono "$runner" "$dll" -noappdomain 2>&1)
+    # The runner is run from beside the tests, so Application.StartupPath is their folder.
+    cp -u "$(dirname "$runner")"/* "$(dirname "$dll")"/
+    out=$(xvfb-run -a mono "$(dirname "$dll")/xunit.console.exe" "$dll" -noappdomain 2>&1)
     echo "$out"
     summary=$(echo "$out" | grep -oE "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+" | tail -1)
     if [ -z "$summary" ]; then failed=$((failed + 1)); continue; fi

@@ -11,8 +11,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
-using InputKeyCa = RevitNavisworks.Components.ExportSettings.InputKeyCa;
-using InputClassificationCategories = RevitNavisworks.Components.ExportSettings.InputClassificationCategories;
 using RevitNavisworks;
 
 namespace NavisworksELBETO
@@ -580,7 +578,7 @@ namespace NavisworksELBETO
             modelItemData.m_strProperty = GetPropertyByText("类型名称", dicElementProperty, listPro, modelItem.DisplayName);
             modelItemData.m_strCategory = GetSysType(dicElementProperty, listPro
                                                                            , ref dicSysNameType, ref modelItemData.m_listSysName
-                                                                           , ref modelItemData.m_listSysType, ref modelItemData.m_bIsSys);
+                                                                           , ref modelItemData.m_listSysType, ref modelItemData.m_bIsHasSyS);
             // Two mapping passes: raw category to category name, then category name to a second
             // name, kept with the raw category in m_doubleTuple.
             modelItemData.m_strCategoryName = dicLzCat.TryGetValue(modelItemData.m_strCategory, out string strCategory) ? strCategory : modelItemData.m_strCategory;
@@ -627,7 +625,7 @@ namespace NavisworksELBETO
 
                     ElementProperty elementProperty = new ElementProperty
                     {
-                        m_strElementIndex = strID,
+                        m_strID = strID,
                         m_strAttributeName = dataProperty.DisplayName,
                         m_strPropertyName = dataProperty.Name,
                         m_strPropertyValue = VariantDataToString(itemValue),
@@ -652,10 +650,10 @@ namespace NavisworksELBETO
 
         private static void GetModelLevel(ref ModelItemData modelItemData, ModelItem modelItem, List<LzProperty> listPro)
         {
-            modelItemData.m_strLevel = GetPropertyByName(modelItem, "Item", "Level", "无关联");
-            if (!string.IsNullOrEmpty(modelItemData.m_strLevel) && modelItemData.m_strLevel != "无关联") return;
+            modelItemData.m_strLevelName = GetPropertyByName(modelItem, "Item", "Level", "无关联");
+            if (!string.IsNullOrEmpty(modelItemData.m_strLevelName) && modelItemData.m_strLevelName != "无关联") return;
 
-            modelItemData.m_strLevel = GetPropertyByText("楼层", modelItem.PropertyCategories, listPro, "无关联");
+            modelItemData.m_strLevelName = GetPropertyByText("楼层", modelItem.PropertyCategories, listPro, "无关联");
         }
         #endregion
 
@@ -734,7 +732,7 @@ namespace NavisworksELBETO
             }
 
             LzProperty lzProperty = listPro.FirstOrDefault(f => f.m_strText.Equals("是否是实例"));
-            foreach (PropertyCategory propertyCategory in PropertyCategories.Where(f => f.Name == lzProperty.m_strCategory))
+            foreach (PropertyCategory propertyCategory in PropertyCategories.Where(f => f.Name == lzProperty.m_strGroup))
             {
                 DataProperty property = propertyCategory.Properties.FirstOrDefault(f => f.Name == lzProperty.m_strName);
                 if (null == property)
@@ -770,7 +768,7 @@ namespace NavisworksELBETO
         {
             foreach (KeyValuePair<string, List<ElementProperty>> elementPropertyItem in dicProperty)
             {
-                LzProperty lzProperty = listPro.FirstOrDefault(f => f.m_strText.Equals(strText) && f.m_strCategory.Equals(elementPropertyItem.Key));
+                LzProperty lzProperty = listPro.FirstOrDefault(f => f.m_strText.Equals(strText) && f.m_strGroup.Equals(elementPropertyItem.Key));
                 if (null == lzProperty)
                 {
                     continue;

@@ -13,8 +13,6 @@ using PvLogiciels.dotNetProtector;
 using RevitNavisworks;
 
 using NaviGlobal = RevitNavisworks.NavisworksApplication;
-using RvtGlobal = RevitNavisworks.RevitApplication;
-using NaviEntityLZ = RevitNavisworks.EntityLZ;
 
 namespace NavisworksELBETO
 {
@@ -216,12 +214,12 @@ namespace NavisworksELBETO
                 FragmentGeometry fragmentGeometry = m_dic[m_strMatID];
                 // Each triangle adds six indexes, the same three written twice, but only three
                 // UVs.
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 3);  // 索引
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 2);
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 1);
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 3);
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 2);
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 1);
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 3);  // 索引
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 2);
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 1);
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 3);
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 2);
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 1);
                 fragmentGeometry.vUv.Add(uv1);  // 纹理
                 fragmentGeometry.vUv.Add(uv2);
                 fragmentGeometry.vUv.Add(uv3);
@@ -229,12 +227,12 @@ namespace NavisworksELBETO
             else
             {
                 FragmentGeometry fragmentGeometry = new FragmentGeometry();
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 3);  // 索引
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 2);
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 1);
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 3);
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 2);
-                fragmentGeometry.vPos.Add(m_listPtTexCoords.Count - 1);
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 3);  // 索引
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 2);
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 1);
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 3);
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 2);
+                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 1);
                 fragmentGeometry.vUv.Add(uv1);
                 fragmentGeometry.vUv.Add(uv2);
                 fragmentGeometry.vUv.Add(uv3);

@@ -11,11 +11,8 @@ using PvLogiciels.dotNetProtector;
 using Autodesk.Navisworks.Api;
 using Newtonsoft.Json;
 using RevitNavisworks;
-using RevitNavisworks.JsonObj;
 
 using NaviGlobal = RevitNavisworks.NavisworksApplication;
-using RvtGlobal = RevitNavisworks.RevitApplication;
-using NaviEntityLZ = RevitNavisworks.EntityLZ;
 
 namespace NavisworksELBETO
 {

@@ -19,11 +19,11 @@ namespace NavisworksELBETO
         public ExportSetData m_ExportSetData = null;
         public Autodesk.Navisworks.Api.Document m_doc = null;
 
-        public ExportSetForm(Document doc)
+        public ExportSetForm(ExportSetData exportSetData)
         {
             InitializeComponent();
 
-            m_doc = doc;
+            m_ExportSetData = exportSetData;
         }
 
         /// <summary>
@@ -59,6 +59,7 @@ namespace NavisworksELBETO
         /// </summary>
         private void ExportSetForm_Load(object sender, EventArgs e)
         {
+            SetExportView3D();
             bool bRet = CheckPageUrl(@"https://bim.portal.example:85/test");
 
             if (bRet)
@@ -205,6 +206,11 @@ namespace NavisworksELBETO
             {
                 if (node.Checked)
                 {
+                    // A checked viewpoint is kept; a checked folder keeps the viewpoints under it.
+                    if (node.Tag != null)
+                        m_ExportSetData.m_listView3D.Add(new ViewData { m_strName = node.Text, m_strCameraJsonName = m_ExportSetData.m_Camera[(int)node.Tag].m_strCameraJsonName });
+                    else
+                        GetSelectedNode(node.Nodes);
                 }
                 else
                 {
@@ -212,6 +218,17 @@ namespace NavisworksELBETO
                         GetSelectedNode(node.Nodes);
                 }
             }
+        }
+
+        /// <summary>
+        /// 导出: keeps the checked viewpoints and the 实时加载 choice, and closes with OK.
+        /// </summary>
+        private void m_button_ExportSet_Click(object sender, EventArgs e)
+        {
+            m_ExportSetData.m_listView3D = new List<ViewData>();
+            GetSelectedNode(m_treeView_3DView.Nodes);
+            m_ExportSetData.m_bIsExportSx = m_checkBox_bSX.Checked;
+            DialogResult = DialogResult.OK;
         }
 
         private void webBrowser1_Navigated(object sender, WebBrowserNavigatedEventArgs e)

@@ -14,10 +14,10 @@ namespace NavisworksELBETO
 
         private Autodesk.Navisworks.Api.Document m_doc = null;
 
-        public TreeForm(Autodesk.Navisworks.Api.Document doc)
+        public TreeForm(ElementsTree elementsTree)
         {
             InitializeComponent();
-            m_doc = doc;
+            m_ElementsTree = elementsTree;
             m_TreeView.Nodes.Clear();
         }
 

@@ -17,6 +17,20 @@ namespace NavisworksELBETO
             Z = _Z;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public XYZ(double _X, double _Y, double _Z)
+            : this((float)_X, (float)_Y, (float)_Z)
+        {
+        }
+
+        /// <summary>
+        /// "No value", e.g. a texture coordinate not yet known.
+        /// </summary>
+        public static XYZ NaN
+        {
+            get { return new XYZ(float.NaN, float.NaN, float.NaN); }
+        }
+
         /// <summary>
         /// Right-handed cross product, for example (1,0,0) x (0,1,0) = (0,0,1).
         /// </summary>

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Autodesk.Navisworks.Api;
+using NavisworksELBETO;
 using Newtonsoft.Json;
 
 namespace RevitNavisworks
@@ -6,7 +8,7 @@ namespace RevitNavisworks
     /// <summary>
     /// Recursive tree node; a leaf has an empty or null Cid list.
     /// </summary>
-    public struct ElementsTree
+    public class ElementsTree
     {
         [JsonProperty(PropertyName = "Id")]
         public string m_strID;          //ModelItem的ID号
@@ -27,6 +29,33 @@ namespace RevitNavisworks
         public double[] m_box;          //节点对应的BoundingBox的4个坐标，X轴负向最小，X轴正向最大，Y周负向最小，Z周负向最小
 
         [JsonProperty(PropertyName = "Cid")]
-        public List<ElementsTree> m_listEleTreeCid;     //子节点的列表
+        public List<ElementsTree> m_listEleTreeCid = new List<ElementsTree>();     //子节点的列表
+
+        /// <summary>
+        /// The node's number in the tree; the same thing as Id.
+        /// </summary>
+        [JsonIgnore]
+        public string Xh { get { return m_strID; } set { m_strID = value; } }
+
+        /// <summary>
+        /// The same list as Cid.
+        /// </summary>
+        [JsonIgnore]
+        public List<ElementsTree> ChildrenElementsTree { get { return m_listEleTreeCid; } set { m_listEleTreeCid = value; } }
+
+        [JsonIgnore]
+        public ElementsTree ParentElementsTree;
+
+        [JsonIgnore]
+        public ModelItem ModelItem;
+
+        [JsonIgnore]
+        public ModelItemData ModelItemData;
+
+        [JsonIgnore]
+        public List<ModelItemData> ChildrenModelItemData;
+
+        [JsonIgnore]
+        public List<ModelItemsXmlData.SaveModelsXml> SaveModelsXml;
     };
 }
