@@ -9,7 +9,7 @@ passed=0; failed=0
 for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
     # The runner is run from beside the tests, so Application.StartupPath is their folder.
     cp -u "$(dirname "$runner")"/* "$(dirname "$dll")"/
-    out=$(xvfb-run -a mono "$(dirname "$dll")/xunit.console.exe" "$dll" -noappdomain 2>&1)
+    out=$(xvfb-run -a mono "$(dirname "$dll")/xunit.console.exe" "$dll" -noappdomain -parallel none 2>&1)
     echo "$out"
     summary=$(echo "$out" | grep -oE "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+" | tail -1)
     if [ -z "$summary" ]; then failed=$((failed + 1)); continue; fi

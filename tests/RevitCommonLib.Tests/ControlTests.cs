@@ -11,12 +11,8 @@ using View = Autodesk.Revit.DB.View;
 
 namespace RevitCommonLib.Tests
 {
-    public class ControlTests : IDisposable
+    public class ControlTests : TempFolderTest
     {
-        readonly Host h = new Host();
-        readonly string dir = Path.Combine(Path.GetTempPath(), "lzui-" + Guid.NewGuid().ToString("N"));
-        public void Dispose() { if (Directory.Exists(dir)) Directory.Delete(dir, true); }
-
         FamilySymbol Symbol(string family, string name, BuiltInCategory category = BuiltInCategory.OST_Doors)
         {
             var fam = h.Doc.Add(new Family { Name = family, Category = new Category(category) });
@@ -102,7 +98,6 @@ namespace RevitCommonLib.Tests
         [Fact]
         public void TypeLoadControlLoadsTheFamilyFileAndListsItsType()
         {
-            Directory.CreateDirectory(dir);
             string rfa = Path.Combine(dir, "柱.rfa");
             File.WriteAllText(rfa, "");
             var control = new TypeLoadControl();

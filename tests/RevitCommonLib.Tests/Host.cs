@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
@@ -24,5 +26,14 @@ namespace RevitCommonLib.Tests
 
         public static Line L(double x0, double y0, double z0, double x1, double y1, double z1) =>
             Line.CreateBound(new XYZ(x0, y0, z0), new XYZ(x1, y1, z1));
+    }
+
+    /// <summary>A test with a fresh temporary folder of its own, removed afterwards.</summary>
+    public abstract class TempFolderTest : IDisposable
+    {
+        protected readonly Host h = new Host();
+        protected readonly string dir = Path.Combine(Path.GetTempPath(), "lzlib-" + Guid.NewGuid().ToString("N"));
+        protected TempFolderTest() { Directory.CreateDirectory(dir); }
+        public void Dispose() { Directory.Delete(dir, true); }
     }
 }

@@ -11,14 +11,8 @@ using Xunit;
 
 namespace RevitCommonLib.Tests
 {
-    public class LibraryTests : IDisposable
+    public class LibraryTests : TempFolderTest
     {
-        readonly Host h = new Host();
-        readonly string dir = Path.Combine(Path.GetTempPath(), "lzlib-" + Guid.NewGuid().ToString("N"));
-
-        public LibraryTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { Directory.Delete(dir, true); }
-
         [Fact]
         public void ComparersOrderAndMatchByTheirRules()
         {
@@ -121,6 +115,19 @@ namespace RevitCommonLib.Tests
             logger.ClearLog();
             Assert.Empty(File.ReadAllText(log));
             Assert.Throws<NullReferenceException>(() => new LZFileLogger("").InfoLog("x"));
+        }
+
+        [Fact]
+        public void LoggerWritesToTheLibrarysRepositoryUnderItsOwnName()
+        {
+            var memory = new log4net.Appender.MemoryAppender();
+            log4net.Config.BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(LZLogger).Assembly), memory);
+            LZLogger.ErrorLog("broken", new InvalidOperationException("x"));
+            LZLogger.DebugLog("detail", null);
+            var events = memory.GetEvents();
+            Assert.Equal(new[] { "ERROR", "DEBUG" }, events.Select(e => e.Level.Name));
+            Assert.All(events, e => Assert.Equal(typeof(LZLogger).FullName, e.LoggerName));
+            Assert.IsType<InvalidOperationException>(events[0].ExceptionObject);
         }
 
         [Fact]

@@ -8,13 +8,8 @@ using Xunit;
 
 namespace RevitCommonLib.Tests
 {
-    public class RibbonEventTests : IDisposable
+    public class RibbonEventTests : TempFolderTest
     {
-        readonly Host h = new Host();
-        readonly string dir = Path.Combine(Path.GetTempPath(), "lzrib-" + Guid.NewGuid().ToString("N"));
-        public RibbonEventTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { Directory.Delete(dir, true); }
-
         // Under Mono an item node can't be added: SetRibbonItemInfo names WPF's BitmapImage.
         const string Menu = @"<menu>
   <config version='2020'><tab name='建模'><panel name='轴网'><separator /></panel><panel name='标注'><x name='btnDim' /></panel></tab></config>
