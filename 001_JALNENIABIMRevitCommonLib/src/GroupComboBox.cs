@@ -314,7 +314,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                 Items.Add(new GroupComboBoxItem(group.Key, 0));
                 foreach (var type in group)
                 {
-                    Items.Add(new GroupComboBoxItem(type.Name, type.Category == null ? -2 : type.Category.Id.IntegerValue, false, Color.Black, type));
+                    Items.Add(new GroupComboBoxItem(type.Name, type.Category.Id.IntegerValue, false, Color.Black, type));
                 }
             }
         }

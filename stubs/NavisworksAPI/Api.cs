@@ -106,7 +106,6 @@ namespace Autodesk.Navisworks.Api
         private readonly double[] m_values;
         private Matrix3(double[] values) { m_values = values; }
         public static Matrix3 Identity => new Matrix3(new double[] { 1, 0, 0, 0, 1, 0, 0, 0, 1 });
-        public double[] ToArray() => (double[])m_values.Clone();
         public Matrix3 CreateScale(double scale) => new Matrix3(m_values.Select(v => v * scale).ToArray());
         public void SetWorldX(double x, double y, double z) { m_values[0] = x; m_values[1] = y; m_values[2] = z; }
         public void SetWorldY(double x, double y, double z) { m_values[3] = x; m_values[4] = y; m_values[5] = z; }
@@ -157,7 +156,6 @@ namespace Autodesk.Navisworks.Api
         public bool IsHidden { get; set; }
         public bool IsInsert { get; set; }
         public Guid InstanceGuid { get; set; }
-        public ModelItem Parent { get; private set; }
         public IEnumerable<ModelItem> Children => m_children;
         public bool HasChildren => m_children.Count > 0;
         public PropertyCategoryCollection PropertyCategories { get; }
@@ -166,7 +164,7 @@ namespace Autodesk.Navisworks.Api
         public List<Interop.ComApi.Fragment> Fragments { get; } = new List<Interop.ComApi.Fragment>();
         public bool HasGeometry => Fragments.Count > 0;
         public Transform3D Transform { get; set; } = new Transform3D(Matrix3.Identity, new Vector3D(0, 0, 0));
-        public void AddChild(ModelItem child) { child.Parent = this; m_children.Add(child); }
+        public void AddChild(ModelItem child) => m_children.Add(child);
         public BoundingBox3D BoundingBox()
         {
             var points = Fragments.SelectMany(f => f.WorldPoints()).ToList();
@@ -191,7 +189,6 @@ namespace Autodesk.Navisworks.Api
         public double FarDistance { get; set; }
         public double VerticalExtent { get; set; }
         public double HorizontalExtent { get; set; }
-        public ViewpointRenderStyle RenderStyle { get; set; }
     }
 
     public abstract class SavedItem

@@ -10,12 +10,8 @@ namespace Autodesk.Revit.DB
         OST_Levels = -2000240,
         OST_Views = -2000279,
         OST_Sheets = -2003100,
-        OST_Dimensions = -2000260,
         OST_TextNotes = -2000300,
         OST_RoomTags = -2000480,
-        OST_PipeSegments = -2008048,
-        OST_DuctSystem = -2008015,
-        OST_PipingSystem = -2008043,
         OST_HVAC_Zones = -2008107,
         OST_SpecialityEquipment = -2001350,
         OST_Mass = -2003400,
@@ -136,7 +132,5 @@ namespace Autodesk.Revit.DB
     {
         INVALID = -1,
         DIM_STYLE_TYPE = -1006111,
-        ELEM_FAMILY_PARAM = -1002052,
-        ALL_MODEL_TYPE_NAME = -1002002,
     }
 }

@@ -37,12 +37,10 @@ namespace Autodesk.Revit.DB
             Reference = new Reference(this);
         }
         public Reference Reference { get; set; }
-        public double ApproximateLength => m_curve.Length;
         public Curve AsCurve() => m_curve;
         public Face GetFace(int index) => m_faces[index];
         /// <summary>The curve runs as given along face 0 and reversed along face 1.</summary>
         public Curve AsCurveFollowingFace(Face face) => face != null && face == m_faces[1] ? m_curve.CreateReversed() : m_curve;
-        public XYZ Evaluate(double parameter) => m_curve.Evaluate(parameter, true);
     }
 
     public abstract class Face : GeometryObject
@@ -97,7 +95,6 @@ namespace Autodesk.Revit.DB
         public FaceArray Faces { get; }
         public EdgeArray Edges { get; }
         public double Volume { get; }
-        public double SurfaceArea => Faces.Sum(f => f.Area);
     }
 
     public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>

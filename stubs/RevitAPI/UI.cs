@@ -21,8 +21,6 @@ namespace Autodesk.Revit.UI
         /// <summary>Host side.</summary>
         public ExternalCommandData(UIApplication application) { Application = application; }
         public UIApplication Application { get; }
-        public View View => Application.ActiveUIDocument?.Document.ActiveView;
-        public IDictionary<string, string> JournalData { get; } = new Dictionary<string, string>();
     }
 
     public class UIDocument
@@ -239,7 +237,6 @@ namespace Autodesk.Revit.UI
         private readonly List<RibbonItem> m_items = new List<RibbonItem>();
         internal RibbonPanel(string name) { Name = name; }
         public string Name { get; }
-        public string Title { get; set; }
         /// <summary>A separator, or no data, adds nothing and gives null.</summary>
         public RibbonItem AddItem(RibbonItemData itemData)
         {
@@ -247,7 +244,6 @@ namespace Autodesk.Revit.UI
             if (item != null) m_items.Add(item);
             return item;
         }
-        public void AddSeparator() { }
         public IList<RibbonItem> AddStackedItems(RibbonItemData item1, RibbonItemData item2) => new[] { item1, item2 }.Select(AddItem).ToList();
         public IList<RibbonItem> AddStackedItems(RibbonItemData item1, RibbonItemData item2, RibbonItemData item3) => new[] { item1, item2, item3 }.Select(AddItem).ToList();
         public IList<RibbonItem> GetItems() => m_items.ToList();

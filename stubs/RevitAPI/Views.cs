@@ -36,10 +36,7 @@ namespace Autodesk.Revit.DB
         private readonly HashSet<ElementId> m_hidden = new HashSet<ElementId>();
         public XYZ ViewDirection { get; set; } = XYZ.BasisZ;
         public ViewType ViewType { get; set; }
-        public ElementId GenLevel { get; set; } = ElementId.InvalidElementId;
         public void SetElementOverrides(ElementId elementId, OverrideGraphicSettings settings) => m_overrides[elementId] = settings;
-        public OverrideGraphicSettings GetElementOverrides(ElementId elementId) =>
-            m_overrides.TryGetValue(elementId, out OverrideGraphicSettings s) ? s : new OverrideGraphicSettings();
         public void SetVisibility(Category category, bool visible) { if (visible) m_hidden.Remove(category.Id); else m_hidden.Add(category.Id); }
         public bool GetVisibility(Category category) => !m_hidden.Contains(category.Id);
     }
@@ -60,7 +57,7 @@ namespace Autodesk.Revit.DB
             var family = (document.GetElement(viewFamilyTypeId) as ViewFamilyType)?.ViewFamily;
             return document.Add(new ViewPlan
             {
-                TypeId = viewFamilyTypeId, GenLevel = levelId, LevelId = levelId,
+                TypeId = viewFamilyTypeId, LevelId = levelId,
                 ViewType = family == ViewFamily.CeilingPlan ? ViewType.CeilingPlan : ViewType.FloorPlan,
                 Name = document.GetElement(levelId)?.Name ?? "", Category = new Category(BuiltInCategory.OST_Views)
             });
@@ -92,7 +89,6 @@ namespace Autodesk.Revit.DB
         public double Width { get; set; }
         public ElementId OwnerViewId { get; set; }
         public IList<Leader> GetLeaders() => m_leaders;
-        public Leader AddLeader(XYZ end) { var l = new Leader { End = end }; m_leaders.Add(l); return l; }
         public static TextNote Create(Document document, ElementId viewId, XYZ position, double width, string text, ElementId typeId) =>
             document.Add(new TextNote
             {
@@ -107,7 +103,6 @@ namespace Autodesk.Revit.DB
     public class IndependentTag : Element
     {
         public ElementId OwnerViewId { get; private set; }
-        public Reference TaggedReference { get; private set; }
         public bool HasLeader { get; set; }
         public TagMode TagMode { get; private set; }
         public TagOrientation TagOrientation { get; set; }
@@ -115,7 +110,7 @@ namespace Autodesk.Revit.DB
         public static IndependentTag Create(Document document, ElementId ownerViewId, Reference referenceToTag, bool addLeader, TagMode tagMode, TagOrientation tagOrientation, XYZ pnt) =>
             document.Add(new IndependentTag
             {
-                OwnerViewId = ownerViewId, TaggedReference = referenceToTag, HasLeader = addLeader, TagMode = tagMode,
+                OwnerViewId = ownerViewId, HasLeader = addLeader, TagMode = tagMode,
                 TagOrientation = tagOrientation, TagHeadPosition = pnt, Category = new Category(BuiltInCategory.OST_GenericAnnotation, null, CategoryType.Annotation)
             });
     }
@@ -125,7 +120,6 @@ namespace Autodesk.Revit.DB
         /// <summary>Host side.</summary>
         public Connector(XYZ origin) { Origin = origin; }
         public XYZ Origin { get; }
-        public Element Owner { get; set; }
     }
 
     public class MEPCurve : HostObject
@@ -153,7 +147,6 @@ namespace Autodesk.Revit.DB
         public string Name { get; }
         public TransactionStatus GetStatus() => m_status;
         public TransactionStatus Start() { m_snapshot = m_doc.Elements.ToList(); return m_status = TransactionStatus.Started; }
-        public TransactionStatus Start(string name) => Start();
         public TransactionStatus Commit() => m_status = TransactionStatus.Committed;
         public TransactionStatus RollBack() { m_doc.Elements = m_snapshot; return m_status = TransactionStatus.RolledBack; }
         public void Dispose() { if (m_status == TransactionStatus.Started) RollBack(); }
@@ -231,7 +224,6 @@ namespace Autodesk.Revit.ApplicationServices
     public class Application
     {
         public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
-        public string VersionNumber { get; set; } = "2020";
         public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
         internal void OnDocumentClosing(Autodesk.Revit.DB.Document document) => DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(document));
         internal Autodesk.Revit.UI.UIDocument ActiveUIDocument { get; set; }
