@@ -34,12 +34,20 @@ namespace RevitCommonLib.Tests
                 first.Load += (s, e) => { first.Box.Text = "3000"; first.SaveKeyValue("offset", 12.5); first.Close(); };
                 first.ShowDialog();
             }
-            using (var second = new ToolForm(path))
+            using (var second = new ToolForm(path) { StartPosition = FormStartPosition.Manual, Location = new System.Drawing.Point(5000, 5000) })
             {
                 string loaded = null;
-                second.Shown += (s, e) => { loaded = second.Box.Text; second.Close(); };
+                int mouseOut = 0;
+                second.MouseOut += (s, e) => mouseOut++;
+                second.Shown += (s, e) =>
+                {
+                    loaded = second.Box.Text;
+                    typeof(Control).GetMethod("OnMouseLeave", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(second.Box, new object[] { EventArgs.Empty });
+                    second.Close();
+                };
                 second.ShowDialog();
                 Assert.Equal("3000", loaded);
+                Assert.Equal(1, mouseOut);
                 Assert.Equal("12.5", second.LoadValueByKey("offset"));
                 Assert.Equal("", second.LoadValueByKey("missing"));
             }
@@ -103,6 +111,10 @@ namespace RevitCommonLib.Tests
             var control = new TypeLoadControl();
             control.InitializeData(h.UiApp, BuiltInCategory.OST_Doors, rfa);
             Ui.Find<Button>(control, "btnLoad").PerformClick();
+            Assert.Single(new FilteredElementCollector(h.Doc).OfClass(typeof(Family)));
+            var missing = new TypeLoadControl();
+            missing.InitializeData(h.UiApp, BuiltInCategory.OST_Doors, Path.Combine(dir, "无.rfa"));
+            Ui.Find<Button>(missing, "btnLoad").PerformClick();
             Assert.Single(new FilteredElementCollector(h.Doc).OfClass(typeof(Family)));
         }
 
