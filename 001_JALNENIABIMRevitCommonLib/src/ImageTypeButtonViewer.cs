@@ -29,7 +29,6 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         public List<object> SelectedItems
         {
-            get { return new List<object> { m_list.SelectedItem }; }
             set { m_list.SelectedItem = ((ImageTypeButtonViewerItem)value[0]).Item; }
         }
     }
