@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Navisworks.Api;
+using Autodesk.Navisworks.Api.Interop.ComApi;
 using Newtonsoft.Json.Linq;
 using RevitNavisworks;
 using Xunit;
@@ -40,6 +41,8 @@ namespace NavisworksELBETO.Tests
 
         static T Find<T>(Control form, string name) where T : Control => (T)form.Controls.Find(name, true)[0];
 
+        readonly Fragment wallBox = Model.Box(6000, 200, 3000, 0, 300);
+
         Document OpenSample()
         {
             var views = new FolderItem("");
@@ -53,7 +56,7 @@ namespace NavisworksELBETO.Tests
             views.Children.Add(folder);
             return Model.Open(Path.Combine(dir, "Model.json"), new[]
             {
-                Model.Element("墙1", ("专业", "Discipline", "墙"), ("类型名称", "TypeName", "常规")).With(Model.Box(6000, 200, 3000, 0, 300)),
+                Model.Element("墙1", ("专业", "Discipline", "墙"), ("类型名称", "TypeName", "常规")).With(wallBox),
                 Model.Element("风管1", ("系统类型", "SystemType", "送风")).With(Model.Box(4000, 400, 200, 500, 1000, 2600)),
             }, views);
         }
@@ -96,8 +99,10 @@ namespace NavisworksELBETO.Tests
             var geometry = Json(Path.Combine(Out, (string)categories[0]["Gfn"]))[piece.Name];
             Assert.Equal(8, (int)geometry["m_nNum"]);
             Assert.Equal(24, geometry["m_Vertices"].Count());
-            Assert.Equal(12 * 2, (int)geometry["m_nTrangleCount"]);
-            Assert.Contains(6.0f, geometry["m_Vertices"].ToObject<float[]>());
+            Assert.Equal(12, (int)geometry["m_nTrangleCount"]);
+            float[] vertices = geometry["m_Vertices"].ToObject<float[]>();
+            Assert.Equal(wallBox.Triangles.SelectMany(t => t.Points).Select(p => Math.Round(p / 1000, 3)),
+                         geometry["m_Indices"].ToObject<int[]>().SelectMany(v => vertices.Skip(3 * v).Take(3)).Select(p => Math.Round((double)p, 3)));
             Assert.Equal("#808080", (string)Json(Path.Combine(Out, "Materials.json"))[(string)piece.Value["Mid"]]["Col"]);
 
             var viewPort = Json(Path.Combine(Out, "ViewPort.json")).Single();
@@ -132,6 +137,23 @@ namespace NavisworksELBETO.Tests
             Assert.Empty(Json(Path.Combine(Out, "GeometryMetadata.json")));
             Assert.Empty(Json(Path.Combine(Out, "ElementsTree.json"))["Cid"].Single()["Cid"]);
             Assert.Empty(Directory.GetFiles(Out, "Geometry_*"));
+        }
+
+        [Fact]
+        public void ASecondModelExportsBesideItselfWithTheElementsInsideItsGroups()
+        {
+            Document first = OpenSample();
+            ExportSetData_Common.exportSetData.OutputData(first);
+            new ExportFun(ExportSetData_Common.exportSetData).MyDoExport(first);
+            var groupItem = new ModelItem("组1", "Group", "组", new PropertyCategory[0]);
+            groupItem.AddChild(Model.Element("墙2", ("专业", "Discipline", "墙")).With(Model.Box(1000, 200, 3000)));
+            Directory.CreateDirectory(Path.Combine(dir, "B"));
+            Document second = Model.Open(Path.Combine(dir, "B", "Model.json"), new[] { groupItem });
+            ExportSetData_Common.exportSetData.OutputData(second);
+            new ExportFun(ExportSetData_Common.exportSetData).MyDoExport(second);
+            Assert.Equal("墙1", (string)Json(Path.Combine(Out, "ElementsTree.json"))["Cid"][0]["Cid"][0]["Txt"]);
+            var group = Json(Path.Combine(dir, "B", "Model_LzExport", "ElementsTree.json"))["Cid"][0]["Cid"].Single();
+            Assert.Equal("墙2", (string)group["Cid"].Single()["Txt"]);
         }
 
         [Fact]

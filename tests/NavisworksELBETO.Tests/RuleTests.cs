@@ -89,13 +89,14 @@ namespace NavisworksELBETO.Tests
             var listener = new CallbackGeomListener { m_strMatID = "A" };
             listener.Triangle(new Vertex(0, 0, 0), new Vertex(1, 0, 0), new Vertex(0, 1, 0));
             listener.Triangle(new Vertex(0, 0, 0), new Vertex(0, 0, 0), new Vertex(0, 1, 0));
+            listener.Triangle(new Vertex(1, 0, 0), new Vertex(1, 1, 0), new Vertex(0, 1, 0));
             listener.m_strMatID = "B";
             listener.Triangle(new Vertex(5, 5, 5), new Vertex(6, 5, 5), new Vertex(5, 6, 5));
 
             Assert.Equal(new[] { "A", "B" }, listener.m_dic.Keys);
-            Assert.Equal(new[] { 0, 1, 2, 0, 1, 2 }, listener.m_dic["A"].m_ListIndex);
-            Assert.Equal(new[] { 3, 4, 5, 3, 4, 5 }, listener.m_dic["B"].m_ListIndex);
-            Assert.Equal(6, listener.m_listPtTexCoords.Count);
+            Assert.Equal(new[] { 0, 1, 2, 1, 3, 2 }, listener.m_dic["A"].m_ListIndex);
+            Assert.Equal(new[] { 4, 5, 6 }, listener.m_dic["B"].m_ListIndex);
+            Assert.Equal(7, listener.m_listPtTexCoords.Count);
         }
 
         [Fact]

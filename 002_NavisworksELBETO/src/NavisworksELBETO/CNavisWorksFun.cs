@@ -149,10 +149,9 @@ namespace NavisworksELBETO
                         }
                     }
 
-                    // modelItemData can be null here when a non-insert parent has kept children
-                    // but no geometry; the switch then dereferences it and the catch turns the
-                    // node into null.
-                    if (!modelItem.IsInsert)
+                    // modelItemData is null for a non-insert parent that has kept children but no
+                    // geometry; such a node stays with its children.
+                    if (!modelItem.IsInsert && null != modelItemData)
                     {
                         switch (modelItemData.m_strCategoryTreeName)
                         {
@@ -166,7 +165,7 @@ namespace NavisworksELBETO
                         }
                     }
 
-                    // For inserts this adds a null entry to the list.
+                    // For inserts and parents without data this adds a null entry to the list.
                     listElementData.Add(modelItemData);
                     return elementsTree;
                 }

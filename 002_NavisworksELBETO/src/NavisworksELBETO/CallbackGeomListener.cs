@@ -170,13 +170,11 @@ namespace NavisworksELBETO
                 return;
             }
 
-            // Each point is added only if its position is new. The indexes written below are
-            // always the last three entries of the list, so they refer to the three new vertices
-            // only when all three were added here. A reused point leaves the indexes pointing at
-            // other vertices.
-            this.AddPtTexCoords(pt1);
-            this.AddPtTexCoords(pt2);
-            this.AddPtTexCoords(pt3);
+            // Each point is added only if its position is new; its index is that of the vertex
+            // found or added.
+            int nDex1 = this.AddPtTexCoords(pt1);
+            int nDex2 = this.AddPtTexCoords(pt2);
+            int nDex3 = this.AddPtTexCoords(pt3);
 
             XYZ uv1 = this.getUV((System.Array)v1.tex_coord);
             XYZ uv2 = this.getUV((System.Array)v2.tex_coord);
@@ -212,14 +210,9 @@ namespace NavisworksELBETO
             if (m_dic.ContainsKey(m_strMatID))
             {
                 FragmentGeometry fragmentGeometry = m_dic[m_strMatID];
-                // Each triangle adds six indexes, the same three written twice, but only three
-                // UVs.
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 3);  // 索引
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 2);
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 1);
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 3);
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 2);
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 1);
+                fragmentGeometry.m_ListIndex.Add(nDex1);  // 索引
+                fragmentGeometry.m_ListIndex.Add(nDex2);
+                fragmentGeometry.m_ListIndex.Add(nDex3);
                 fragmentGeometry.vUv.Add(uv1);  // 纹理
                 fragmentGeometry.vUv.Add(uv2);
                 fragmentGeometry.vUv.Add(uv3);
@@ -227,12 +220,9 @@ namespace NavisworksELBETO
             else
             {
                 FragmentGeometry fragmentGeometry = new FragmentGeometry();
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 3);  // 索引
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 2);
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 1);
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 3);
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 2);
-                fragmentGeometry.m_ListIndex.Add(m_listPtTexCoords.Count - 1);
+                fragmentGeometry.m_ListIndex.Add(nDex1);  // 索引
+                fragmentGeometry.m_ListIndex.Add(nDex2);
+                fragmentGeometry.m_ListIndex.Add(nDex3);
                 fragmentGeometry.vUv.Add(uv1);
                 fragmentGeometry.vUv.Add(uv2);
                 fragmentGeometry.vUv.Add(uv3);
@@ -369,9 +359,10 @@ namespace NavisworksELBETO
 
         // 添加点和UV贴图坐标
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddPtTexCoords(XYZ pt)
+        private int AddPtTexCoords(XYZ pt)
         {
             bool bIsExist = false;
+            int nDex = 0;
             foreach (PtTexCoords ptTexCoords in m_listPtTexCoords)
             {
                 if (ptTexCoords.pt.X == pt.X &&
@@ -381,6 +372,7 @@ namespace NavisworksELBETO
                     bIsExist = true;
                     break;
                 }
+                nDex++;
             }
             if (bIsExist == false)
             {
@@ -391,7 +383,7 @@ namespace NavisworksELBETO
             }
 
 
-            return;
+            return nDex;
         }
 
         // 添加顶点

@@ -140,16 +140,13 @@ namespace NavisworksELBETO
         public List<RevitNavisworks.Camera> m_Camera = new List<RevitNavisworks.Camera>();   //所有视点的相机
 
         /// <summary>
-        /// Sets up the output folder (beside the model and named after it, unless one is chosen)
-        /// and writes the entered project information and coordinates there as ProjectInfo.json.
+        /// Sets up the output folder (beside the open model and named after it) and writes the
+        /// entered project information and coordinates there as ProjectInfo.json.
         /// </summary>
         public void OutputData(Document doc)
         {
-            if (string.IsNullOrEmpty(strOutputPath))
-            {
-                strOutputPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(doc.FileName),
-                                                       System.IO.Path.GetFileNameWithoutExtension(doc.FileName) + "_LzExport");
-            }
+            strOutputPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(doc.FileName),
+                                                   System.IO.Path.GetFileNameWithoutExtension(doc.FileName) + "_LzExport");
             strNWDJSONPath = System.IO.Path.Combine(strOutputPath, Properties.Task.Default.strAssetPath, Properties.Task.Default.strModeTransPath);
             Dictionary<string, string> dicData = new Dictionary<string, string>(m_dicPrjInfo ?? new Dictionary<string, string>())
             {
