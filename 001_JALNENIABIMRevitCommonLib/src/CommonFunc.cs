@@ -34,13 +34,13 @@ namespace JALNENIA.BIM.RevitCommonLib
         }
 
         /// <summary>
-        /// Orders by the angle, from 0 to π, between each point taken as a vector from the origin
-        /// and the direction from center to refPoint. Points are not offset by center, and points
-        /// at the same angle on either side compare equal.
+        /// Orders by the angle, from 0 to π, between the direction from center to each point and
+        /// the direction from center to refPoint. Points at the same angle on either side compare
+        /// equal.
         /// </summary>
         public int Compare(XYZ pt1, XYZ pt2)
         {
-            return pt1.AngleTo(m_referencePoint - m_center).CompareTo(pt2.AngleTo(m_referencePoint - m_center));
+            return (pt1 - m_center).AngleTo(m_referencePoint - m_center).CompareTo((pt2 - m_center).AngleTo(m_referencePoint - m_center));
         }
     }
     public class DistanceComparer : IComparer<XYZ>

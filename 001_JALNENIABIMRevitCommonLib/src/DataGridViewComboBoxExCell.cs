@@ -213,6 +213,19 @@ namespace JALNENIA.BIM.RevitCommonLib
 			}
 
 			/// <summary>
+			/// The picked item's Family becomes the value; the cell shows the family's name.
+			/// </summary>
+			public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter)
+			{
+				return ((DataGridView.EditingControl as GroupComboBox)?.SelectedItem as GroupComboBoxItem)?.Tag as Family ?? Value;
+			}
+
+			protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle, System.ComponentModel.TypeConverter valueTypeConverter, System.ComponentModel.TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
+			{
+				return value is Family family ? family.Name : base.GetFormattedValue(value, rowIndex, ref cellStyle, valueTypeConverter, formattedValueTypeConverter, context);
+			}
+
+			/// <summary>
 			/// New rows start with no family.
 			/// </summary>
 			public override object DefaultNewRowValue

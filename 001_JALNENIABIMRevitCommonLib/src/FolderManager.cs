@@ -66,8 +66,8 @@ namespace JALNENIA.BIM.RevitCommonLib
 
                 if (!Directory.Exists(location)) Directory.CreateDirectory(location);
 
-                // Cache layout: the first line is the root path, then one .rfa path per line. The
-                // reader below also expects a count on the second line.
+                // Cache layout: the first line is the root path, the second the count of .rfa
+                // paths, then one .rfa path per line.
                 string mark = Path.Combine(location, "Test.txt");
 
                 if (File.Exists(mark))
@@ -135,6 +135,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             string[] folders = Directory.GetDirectories(RootPath);
 
             Folders = new List<RfaFolder>();
+            TotalRfaCount = 0;
 
             foreach (string folder in folders)
             {
@@ -157,7 +158,6 @@ namespace JALNENIA.BIM.RevitCommonLib
                     if (file.Contains(".rfa"))
                     {
                         infos.Add(new RfaInfo { Path = file, Name = Path.GetFileName(file) });
-                        // The count is never reset, so repeated calls keep adding to it.
                         TotalRfaCount++;
                     }
                 }

@@ -244,11 +244,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             }
         }
 
-        /// <summary>
-        /// Appends one item per family that has a category, wrapping it in FittingFamily. Existing
-        /// items are not cleared.
-        /// </summary>
-        #region IDataGridViewEditingControl: the box edits a DataGridViewComboBoxExCell, its text as the value
+        #region IDataGridViewEditingControl
 
         public DataGridView EditingControlDataGridView { get; set; }
 
@@ -319,6 +315,10 @@ namespace JALNENIA.BIM.RevitCommonLib
             }
         }
 
+        /// <summary>
+        /// Appends one item per family that has a category, wrapping it in FittingFamily. Existing
+        /// items are not cleared.
+        /// </summary>
         public void SetItems(List<Family> families, bool isNull)
         {
             foreach (var i in families)

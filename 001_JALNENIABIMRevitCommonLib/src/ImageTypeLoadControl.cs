@@ -103,8 +103,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             this.m_uiapp = uiapp;
             this.m_doc = uiapp.ActiveUIDocument.Document;
             this.m_rules = rules;
-            // With this overload the category test still requires a type's category id to equal
-            // -10000 before the rules are applied.
+            // -10000 lets every category through, so the rules alone decide.
             this.m_categoryValue = -10000;
             this.m_searchKey = searchKey;
             this.m_famiyPath = familyPath;

@@ -5,8 +5,8 @@ using Autodesk.Revit.UI;
 namespace JALNENIA.BIM.RevitCommonLib
 {
     /// <summary>
-    /// DataGridView with a five-item right-click menu. The menu handlers and the virtual hooks are
-    /// all empty here.
+    /// DataGridView with a five-item right-click menu. Each menu button calls its virtual hook,
+    /// which subclasses override.
     /// </summary>
     public class LzDataGridView : DataGridView
     {

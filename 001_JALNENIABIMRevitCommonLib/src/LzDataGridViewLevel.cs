@@ -131,7 +131,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             // If App.levelDisplayedIndex is at or beyond RowCount, the loop does not run and the
             // result is false.
             for (int i = App.levelDisplayedIndex; i < this.RowCount; i++)
-                if (HaveNullValue(i))
+                if (!Rows[i].IsNewRow && HaveNullValue(i))
                     return true;
             return false;
         }

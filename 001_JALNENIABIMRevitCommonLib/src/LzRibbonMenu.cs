@@ -53,6 +53,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// </summary>
         public void CreateMenu()
         {
+            SwitchPushButtonMap = new Dictionary<string, SwitchPushButton>();
             // Each "config" element is checked on its own, so several configs may all pass and add
             // to the same tabs.
             foreach (var n in m_xdoc.Root.Elements("config"))
@@ -63,9 +64,6 @@ namespace JALNENIA.BIM.RevitCommonLib
                     {
                         var tabName = tab.Get("name");
                         var tabCaption = tab.Get("caption");
-                        // The map is replaced at the start of every tab, so after CreateMenu it
-                        // holds only the switch buttons of the last tab built.
-                        SwitchPushButtonMap = new Dictionary<string, SwitchPushButton>();
                         try
                         {
                             // Revit throws when the tab already exists; swallowing that lets a
@@ -152,6 +150,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                 // nodes decides which settings each item gets.
                 for (int i = 0; i < stackedItems.Count && i < stackNodes.Count; i++)
                 {
+                    if (stackedItems[i] is PulldownButton pulldownButton) FillPulldownButton(pulldownButton, stackNodes[i]);
                     SetRibbonItemInfo(stackedItems[i], stackNodes[i]);
                 }
             }

@@ -46,9 +46,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 
             if (doc == null) return;
 
-            // XPath names are case-sensitive. This looks for lowercase form elements at any depth,
-            // whereas the other methods look for Form children of config.
-            XmlNodeList xnlList = doc.SelectNodes(string.Format("//form[@Name='{0}']", this._form.Name));
+            XmlNodeList xnlList = doc.SelectNodes(string.Format("/config/Form[@Name='{0}']", this._form.Name));
 
             foreach (XmlNode xmlNode in xnlList)
             {

@@ -53,8 +53,6 @@ namespace JALNENIA.BIM.RevitCommonLib
                 {
                     m_instance = new ProgressBarForm();
                     m_instance.HandleCreated += delegate { created.Set(); };
-                    // Until the new thread reaches this line, Stop and ShowMessage find null and
-                    // do nothing.
                     m_instance.IsStarted = true;
                     Application.Run(m_instance);
                 }));
@@ -74,8 +72,9 @@ namespace JALNENIA.BIM.RevitCommonLib
             if (m_instance != null)
             {
                 // Close must run on the form's thread. Invoke blocks until it has run, and closing
-                // ends Application.Run on that thread.
-                m_instance.Invoke(new Action(delegate { m_instance.Close(); }));
+                // ends Application.Run on that thread. Hiding first clears the window from the
+                // screen under Mono too.
+                m_instance.Invoke(new Action(delegate { m_instance.Hide(); m_instance.Close(); }));
                 m_instance.Dispose();
                 m_instance.IsStarted = false;
                 m_instance = null;

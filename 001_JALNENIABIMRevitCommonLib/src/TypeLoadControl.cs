@@ -145,7 +145,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             base.OnSizeChanged(e);
             // Keeps the combo 25 px narrower than the control as it is resized.
             this.gcmbSymbol.Width = this.ClientSize.Width - 25;
-            this.btnLoad.Left = this.gcmbSymbol.Right - this.btnLoad.Width;
+            this.btnLoad.Left = this.gcmbSymbol.Right + 2;
         }
 
         protected override void Dispose(bool disposing)

@@ -101,6 +101,8 @@ namespace RevitCommonLib.Tests
             box.SelectedIndex = 2;
             Assert.Same(d1b, control.GetSelectedType());
             Assert.Equal(1, changed);
+            control.Width = 300;
+            Assert.Equal(box.Right + 2, Ui.Find<Button>(control, "btnLoad").Left);
         }
 
         [Fact]
@@ -169,11 +171,17 @@ namespace RevitCommonLib.Tests
             grid.Rows.Add("门A", null, null);
             grid.Rows[0].Cells["fams"].Tag = new List<Family> { fam, generic.Family };
             GroupComboBox editor = null;
+            string text = null;
+            int errors = 0;
+            grid.DataError += (s, e) => errors++;
             form.Shown += (s, e) =>
             {
                 grid.CurrentCell = grid.Rows[0].Cells["new"];
                 grid.BeginEdit(false);
                 editor = grid.EditingControl as GroupComboBox;
+                text = editor.Text;
+                editor.SelectedIndex = 1;
+                grid.EndEdit();
                 form.Close();
             };
             form.ShowDialog();
@@ -181,7 +189,10 @@ namespace RevitCommonLib.Tests
             var items = editor.Items.Cast<GroupComboBoxItem>().ToList();
             Assert.Equal(new[] { "", "箱", "批量替换相同类型族" }, items.Select(i => i.Text));
             Assert.Equal(System.Drawing.Color.Black, items[1].ForeColor);
-            Assert.Equal("[1]", editor.Text.Substring(editor.Text.Length - 3));
+            Assert.Equal("[1]", text.Substring(text.Length - 3));
+            Assert.Equal(0, errors);
+            Assert.Same(generic.Family, grid.Rows[0].Cells["new"].Value);
+            Assert.Equal("箱门A", grid.Rows[0].Cells["new"].FormattedValue);
         }
 
         class HookGrid : LzDataGridView
@@ -209,7 +220,7 @@ namespace RevitCommonLib.Tests
             foreach (ToolStripItem item in grid.Strip.Items) item.PerformClick();
             Assert.Equal(new[] { "Add", "Cut", "Copy", "Stick", "Delete" }, grid.Calls);
 
-            var level = new HookLevelGrid { AllowUserToAddRows = false };
+            var level = new HookLevelGrid();
             foreach (ToolStripItem item in level.Strip.Items) item.PerformClick();
             Assert.Equal(new[] { "Cut", "Stick" }, level.Calls);
             level.Columns.Add("Level_Description", "d");
@@ -243,7 +254,6 @@ namespace RevitCommonLib.Tests
             Assert.Equal("读取中", Ui.Field<Label>(window, "lbMessage").Text);
             ProgressBarForm.Stop();
             Assert.Null(Ui.Field<ProgressBarForm>(typeof(ProgressBarForm), "m_instance"));
-            ProgressBarForm.ShowMessage("ignored");
         }
 
         [Fact]

@@ -27,6 +27,7 @@ namespace RevitCommonLib.Tests
             var points = new List<XYZ> { new XYZ(5, 0, 0), new XYZ(1, 0, 0) };
             points.Sort(new DistanceComparer(XYZ.Zero));
             Assert.Equal(1, points[0].X);
+            Assert.True(new AngleXYZComparer(new XYZ(20, 0, 0), new XYZ(10, 0, 0)).Compare(new XYZ(11, 0, 0), new XYZ(9, 0, 0)) < 0);
             Assert.Equal(2, new[] { new XYZ(0, 0, 0), new XYZ(0, 0, 0.0001), new XYZ(1, 0, 0) }.Distinct(new PointComparer((a, b) => a.DistanceTo(b) < 0.001)).Count());
             Assert.True(new RvtElementEqualComparer().Equals(left, h.Doc.GetElement(left.Id)));
             Assert.False(new RvtCurveEqualComparer().Equals(left.Curve, left.Curve.CreateReversed()));
@@ -57,6 +58,7 @@ namespace RevitCommonLib.Tests
                 File.WriteAllText(Path.Combine(dir, f), "");
             }
             var manager = new FolderManager(dir);
+            manager.FillPath(false);
             manager.FillPath(false);
 
             Assert.Equal(new[] { "窗", "门" }.OrderBy(n => n), manager.Folders.Select(f => f.Name));
@@ -98,6 +100,12 @@ namespace RevitCommonLib.Tests
                 Assert.Equal("20", dgv.Rows[0].Cells[1].Value);
                 Assert.True(new MemoryControl(second, file).LoadControlStates(dgv, new List<int> { 1 }));
                 Assert.Equal(new object[] { "b", "1", null, "20" }, dgv.Rows.Cast<DataGridViewRow>().SelectMany(r => new[] { r.Cells[0].Value, r.Cells[1].Value }));
+            }
+            using (var third = new Form { Name = "Remember" })
+            {
+                var dgv = grid(third);
+                new MemoryControl(third, file).RememberControl(dgv);
+                Assert.Equal("20", dgv.Rows[1].Cells[1].Value);
             }
             Assert.False(new MemoryControl(new Form(), Path.Combine(dir, "none.xml")).LoadControlStates(new DataGridView(), new List<int>()));
         }

@@ -34,6 +34,12 @@ namespace RevitCommonLib.Tests
             Assert.Same(dim, LzRibbonMenu.RetrieveItemByName(h.UiApp, file, "btnDim"));
             Assert.Null(LzRibbonMenu.RetrieveItemByName(h.UiApp, file, "nothing"));
             Assert.Null(LzRibbonMenu.RetrieveItemByName(app, "没有", "轴网", "btnDim"));
+
+            File.WriteAllText(file, "<menu><config version='2020'><tab name='堆'><panel name='p'><stack><PulldownButton name='pd' text='P'><PulldownButton name='m1' text='M1' className='A.M1' /></PulldownButton><PushButton name='pb' text='B' className='A.B' /></stack></panel></tab></config></menu>");
+            try { new LzRibbonMenu(app, file, "A.dll", file, "2020").CreateMenu(); }
+            catch (FileNotFoundException) { } // Mono: the item's image names WPF, after the pulldown is filled.
+            var pulldown = (PulldownButton)app.GetRibbonPanels("堆")[0].GetItems()[0];
+            Assert.Equal(new[] { "m1" }, pulldown.GetItems().Select(i => i.Name));
         }
 
         [Fact]
