@@ -13,15 +13,11 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// </summary>
         public static double Thickness = 300 / 304.8;
 
-        public Grid Grid { get; private set; }
-
         public bool DataFromFace { get; private set; }
 
         public PlanarFace PlanarFace { get; private set; }
 
         public double Area { get; private set; }
-
-        public Edge Edge { get; private set; }
 
         public Reference EdgeRef { get; private set; }
 
@@ -33,7 +29,6 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         public LZMarkData(Grid grid, PlanarFace face)
         {
-            Grid = grid;
             DataFromFace = true;
             PlanarFace = face;
             Area = face.Area;
@@ -47,8 +42,6 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         public LZMarkData(Grid grid, Edge edge, Level level, XYZ offsetPt)
         {
-            Grid = grid;
-            Edge = edge;
             EdgeRef = edge.Reference;
             Length = edge.AsCurve().Length;
             Level = level;

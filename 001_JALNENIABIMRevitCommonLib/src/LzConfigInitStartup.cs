@@ -9,7 +9,7 @@ namespace JALNENIA.BIM.RevitCommonLib
     /// </summary>
     public static class LzConfigInitStartup
     {
-        public static readonly string ConfigPath =
+        private static readonly string ConfigPath =
             Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "LzConfig.ini");
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace JALNENIA.BIM.RevitCommonLib
     /// </summary>
     public static class CallingExcelRibbon
     {
-        public static bool HadAllocated { get; private set; }
+        private static bool HadAllocated { get; set; }
 
         public static void SetHadAllocated(bool hadAllocated)
         {

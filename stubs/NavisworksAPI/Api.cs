@@ -114,9 +114,8 @@ namespace Autodesk.Navisworks.Api
 
     public class Transform3D
     {
-        public Transform3D(Matrix3 linear, Vector3D translation) { Matrix = linear; Translation = translation; }
+        public Transform3D(Matrix3 linear, Vector3D translation) { Matrix = linear; }
         public Matrix3 Matrix { get; }
-        public Vector3D Translation { get; }
     }
 
     public class BoundingBox3D
@@ -146,12 +145,11 @@ namespace Autodesk.Navisworks.Api
         /// <summary>Host side.</summary>
         public ModelItem(string displayName, string className, string classDisplayName, IEnumerable<PropertyCategory> properties)
         {
-            DisplayName = displayName; Name = displayName; ClassName = className; ClassDisplayName = classDisplayName;
+            DisplayName = displayName; Name = displayName; ClassDisplayName = classDisplayName;
             PropertyCategories = new PropertyCategoryCollection(properties);
         }
         public string DisplayName { get; }
         public string Name { get; set; }
-        public string ClassName { get; }
         public string ClassDisplayName { get; }
         public bool IsHidden { get; set; }
         public bool IsInsert { get; set; }

@@ -14,9 +14,7 @@ namespace Autodesk.Navisworks.Api.Interop.ComApi
     public interface InwSimpleVertex
     {
         object coord { get; }
-        object normal { get; }
         object tex_coord { get; }
-        object color { get; }
     }
 
     public interface InwSimplePrimitivesCB
@@ -83,14 +81,8 @@ namespace Autodesk.Navisworks.Api.Interop.ComApi
             foreach (Triangle t in Triangles)
             {
                 double[] p = t.Points;
-                double nx = (p[4] - p[1]) * (p[8] - p[2]) - (p[5] - p[2]) * (p[7] - p[1]);
-                double ny = (p[5] - p[2]) * (p[6] - p[0]) - (p[3] - p[0]) * (p[8] - p[2]);
-                double nz = (p[3] - p[0]) * (p[7] - p[1]) - (p[4] - p[1]) * (p[6] - p[0]);
-                double length = Math.Sqrt(nx * nx + ny * ny + nz * nz);
-                float[] normal = length == 0 ? new float[3] : new[] { (float)(nx / length), (float)(ny / length), (float)(nz / length) };
                 var v = Enumerable.Range(0, 3).Select(i => new Vertex(
                     new[] { (float)p[3 * i], (float)p[3 * i + 1], (float)p[3 * i + 2] },
-                    (vertexProperties & nwEVertexProperty.eNORMAL) != 0 ? normal : new float[0],
                     (vertexProperties & nwEVertexProperty.eTEX_COORD) != 0 && t.UVs != null ? new[] { (float)t.UVs[2 * i], (float)t.UVs[2 * i + 1] } : new float[0])).ToArray();
                 callback.Triangle(v[0], v[1], v[2]);
             }
@@ -98,11 +90,9 @@ namespace Autodesk.Navisworks.Api.Interop.ComApi
 
         private class Vertex : InwSimpleVertex
         {
-            public Vertex(float[] coord, float[] normal, float[] texCoord) { this.coord = coord; this.normal = normal; tex_coord = texCoord; }
+            public Vertex(float[] coord, float[] texCoord) { this.coord = coord; tex_coord = texCoord; }
             public object coord { get; }
-            public object normal { get; }
             public object tex_coord { get; }
-            public object color => new float[] { 1, 1, 1, 1 };
         }
     }
 

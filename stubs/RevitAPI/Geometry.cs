@@ -124,17 +124,13 @@ namespace Autodesk.Revit.DB
         public bool Enabled { get; set; } = true;
     }
 
-    public abstract class GeometryObject
-    {
-        public ElementId GraphicsStyleId { get; set; } = ElementId.InvalidElementId;
-    }
+    public abstract class GeometryObject { }
 
     public enum SetComparisonResult { Overlap = 8, Disjoint = 4, Subset = 16, Superset = 32, Equal = 64 }
 
     public class IntersectionResult
     {
         public XYZ XYZPoint { get; set; }
-        public UV UVPoint { get; set; }
         public double Parameter { get; set; }
     }
 
@@ -200,11 +196,10 @@ namespace Autodesk.Revit.DB
 
     public class Arc : Curve
     {
-        public XYZ Center { get; private set; }
-        public double Radius { get; private set; }
-        public XYZ XDirection { get; private set; }
-        public XYZ YDirection { get; private set; }
-        public XYZ Normal => XDirection.CrossProduct(YDirection);
+        private XYZ Center { get; set; }
+        private double Radius { get; set; }
+        private XYZ XDirection { get; set; }
+        private XYZ YDirection { get; set; }
         private double m_start, m_end;
         public static Arc Create(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis) =>
             new Arc { Center = center, Radius = radius, m_start = startAngle, m_end = endAngle, XDirection = xAxis.Normalize(), YDirection = yAxis.Normalize() };
@@ -237,12 +232,12 @@ namespace Autodesk.Revit.DB
     /// <summary>Kept as its control polygon: points and lengths are those of the polygon.</summary>
     public class NurbSpline : Curve
     {
-        public IList<XYZ> CtrlPoints { get; private set; }
-        public IList<double> Weights { get; private set; }
-        public IList<double> Knots { get; private set; }
-        public int Degree { get; private set; }
-        public bool isClosed { get; private set; }
-        public bool isRational { get; private set; }
+        private IList<XYZ> CtrlPoints { get; set; }
+        private IList<double> Weights { get; set; }
+        private IList<double> Knots { get; set; }
+        private int Degree { get; set; }
+        private bool isClosed { get; set; }
+        private bool isRational { get; set; }
         public static NurbSpline Create(IList<XYZ> controlPoints, IList<double> weights, IList<double> knots, int degree, bool closed, bool rational) =>
             new NurbSpline { CtrlPoints = controlPoints.ToList(), Weights = weights.ToList(), Knots = knots.ToList(), Degree = degree, isClosed = closed, isRational = rational };
         public static NurbSpline Create(IList<XYZ> controlPoints, IList<double> weights) =>

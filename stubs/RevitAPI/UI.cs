@@ -90,7 +90,7 @@ namespace Autodesk.Revit.UI
         private static readonly Queue<ExternalEvent> s_raised = new Queue<ExternalEvent>();
         private readonly IExternalEventHandler m_handler;
         private ExternalEvent(IExternalEventHandler handler) { m_handler = handler; }
-        public bool IsPending => s_raised.Contains(this);
+        private bool IsPending => s_raised.Contains(this);
         public static ExternalEvent Create(IExternalEventHandler handler) => new ExternalEvent(handler);
         public ExternalEventRequest Raise()
         {
@@ -125,7 +125,6 @@ namespace Autodesk.Revit.UI
     }
 
     public enum Visibility { Visible, Invisible }
-    public enum RibbonItemType { PushButton, PulldownButton, SplitButton, ToggleButton, RadioButtonGroup, ComboBoxMember, ComboBox, TextBox }
 
     public abstract class RibbonItemData
     {
@@ -154,7 +153,6 @@ namespace Autodesk.Revit.UI
 
     public class ToggleButtonData : PushButtonData
     {
-        public ToggleButtonData(string name, string text) : base(name, text, null, null) { }
         public ToggleButtonData(string name, string text, string assemblyName, string className) : base(name, text, assemblyName, className) { }
     }
 
@@ -174,7 +172,6 @@ namespace Autodesk.Revit.UI
         /// <summary>The icons, each an image source of the host's UI framework.</summary>
         public object Image { get; set; }
         public object LargeImage { get; set; }
-        public abstract RibbonItemType ItemType { get; }
         internal static RibbonItem From(RibbonItemData data)
         {
             RibbonItem item;
@@ -194,10 +191,7 @@ namespace Autodesk.Revit.UI
         }
     }
 
-    public class RibbonButton : RibbonItem
-    {
-        public override RibbonItemType ItemType => RibbonItemType.PushButton;
-    }
+    public class RibbonButton : RibbonItem { }
 
     public class PushButton : RibbonButton
     {
@@ -205,13 +199,12 @@ namespace Autodesk.Revit.UI
         public string ClassName { get; set; }
     }
 
-    public class ToggleButton : PushButton { public override RibbonItemType ItemType => RibbonItemType.ToggleButton; }
-    public class ComboBoxMember : RibbonButton { public override RibbonItemType ItemType => RibbonItemType.ComboBoxMember; }
+    public class ToggleButton : PushButton { }
+    public class ComboBoxMember : RibbonButton { }
 
     public class PulldownButton : RibbonButton
     {
         private readonly List<PushButton> m_items = new List<PushButton>();
-        public override RibbonItemType ItemType => RibbonItemType.PulldownButton;
         public PushButton AddPushButton(PushButtonData data) { var b = (PushButton)From(data); m_items.Add(b); return b; }
         public IList<PushButton> GetItems() => m_items.ToList();
     }
@@ -219,17 +212,13 @@ namespace Autodesk.Revit.UI
     public class ComboBox : RibbonItem
     {
         private readonly List<ComboBoxMember> m_items = new List<ComboBoxMember>();
-        public override RibbonItemType ItemType => RibbonItemType.ComboBox;
         public ComboBoxMember AddItem(ComboBoxMemberData data) { var m = (ComboBoxMember)From(data); m_items.Add(m); return m; }
-        public IList<ComboBoxMember> GetItems() => m_items.ToList();
     }
 
     public class RadioButtonGroup : RibbonItem
     {
         private readonly List<ToggleButton> m_items = new List<ToggleButton>();
-        public override RibbonItemType ItemType => RibbonItemType.RadioButtonGroup;
         public ToggleButton AddItem(ToggleButtonData data) { var t = (ToggleButton)From(data); m_items.Add(t); return t; }
-        public IList<ToggleButton> GetItems() => m_items.ToList();
     }
 
     public class RibbonPanel

@@ -8,7 +8,6 @@ namespace Autodesk.Revit.DB
 {
     public enum ViewFamily { Invalid, ThreeDimensional, FloorPlan, CeilingPlan, Elevation, Section, Drafting, Legend, StructuralPlan, AreaPlan }
     public enum ViewPlanType { FloorPlan = 1, CeilingPlan = 2 }
-    public enum ViewType { Undefined, FloorPlan, CeilingPlan, Elevation, ThreeD, Section, DraftingView, Legend }
 
     public class Color
     {
@@ -35,7 +34,6 @@ namespace Autodesk.Revit.DB
         private readonly Dictionary<ElementId, OverrideGraphicSettings> m_overrides = new Dictionary<ElementId, OverrideGraphicSettings>();
         private readonly HashSet<ElementId> m_hidden = new HashSet<ElementId>();
         public XYZ ViewDirection { get; set; } = XYZ.BasisZ;
-        public ViewType ViewType { get; set; }
         public void SetElementOverrides(ElementId elementId, OverrideGraphicSettings settings) => m_overrides[elementId] = settings;
         public void SetVisibility(Category category, bool visible) { if (visible) m_hidden.Remove(category.Id); else m_hidden.Add(category.Id); }
         public bool GetVisibility(Category category) => !m_hidden.Contains(category.Id);
@@ -43,9 +41,9 @@ namespace Autodesk.Revit.DB
 
     public class View3D : View
     {
-        public BoundingBoxXYZ SectionBox { get; private set; }
-        public BoundingBoxXYZ GetSectionBox() => SectionBox;
-        public void SetSectionBox(BoundingBoxXYZ box) => SectionBox = box;
+        private BoundingBoxXYZ m_sectionBox;
+        public BoundingBoxXYZ GetSectionBox() => m_sectionBox;
+        public void SetSectionBox(BoundingBoxXYZ box) => m_sectionBox = box;
     }
 
     public class ViewFamilyType : ElementType { public ViewFamily ViewFamily { get; set; } }
@@ -58,7 +56,6 @@ namespace Autodesk.Revit.DB
             return document.Add(new ViewPlan
             {
                 TypeId = viewFamilyTypeId, LevelId = levelId,
-                ViewType = family == ViewFamily.CeilingPlan ? ViewType.CeilingPlan : ViewType.FloorPlan,
                 Name = document.GetElement(levelId)?.Name ?? "", Category = new Category(BuiltInCategory.OST_Views)
             });
         }
@@ -66,11 +63,10 @@ namespace Autodesk.Revit.DB
 
     public class ViewSection : View
     {
-        public BoundingBoxXYZ CropBox { get; private set; }
         public static ViewSection CreateSection(Document document, ElementId viewFamilyTypeId, BoundingBoxXYZ sectionBox) =>
             document.Add(new ViewSection
             {
-                TypeId = viewFamilyTypeId, CropBox = sectionBox, ViewType = ViewType.Section, ViewDirection = sectionBox.Transform.BasisZ,
+                TypeId = viewFamilyTypeId, ViewDirection = sectionBox.Transform.BasisZ,
                 Category = new Category(BuiltInCategory.OST_Views)
             });
     }
@@ -79,20 +75,17 @@ namespace Autodesk.Revit.DB
 
     public enum TextAlignFlags { TEF_ALIGN_LEFT = 64, TEF_ALIGN_RIGHT = 128, TEF_ALIGN_CENTER = 256, TEF_ALIGN_TOP = 512, TEF_ALIGN_BOTTOM = 1024, TEF_ALIGN_MIDDLE = 2048 }
 
-    public class Leader { public XYZ End { get; set; } public XYZ Elbow { get; set; } }
+    public class Leader { }
 
     public class TextNote : Element
     {
         private readonly List<Leader> m_leaders = new List<Leader>();
         public string Text { get; set; }
-        public XYZ Coord { get; set; }
-        public double Width { get; set; }
-        public ElementId OwnerViewId { get; set; }
         public IList<Leader> GetLeaders() => m_leaders;
         public static TextNote Create(Document document, ElementId viewId, XYZ position, double width, string text, ElementId typeId) =>
             document.Add(new TextNote
             {
-                OwnerViewId = viewId, Coord = position, Width = width, Text = text, TypeId = typeId,
+                Text = text, TypeId = typeId,
                 Category = new Category(BuiltInCategory.OST_TextNotes, null, CategoryType.Annotation)
             });
     }
@@ -102,17 +95,8 @@ namespace Autodesk.Revit.DB
 
     public class IndependentTag : Element
     {
-        public ElementId OwnerViewId { get; private set; }
-        public bool HasLeader { get; set; }
-        public TagMode TagMode { get; private set; }
-        public TagOrientation TagOrientation { get; set; }
-        public XYZ TagHeadPosition { get; set; }
         public static IndependentTag Create(Document document, ElementId ownerViewId, Reference referenceToTag, bool addLeader, TagMode tagMode, TagOrientation tagOrientation, XYZ pnt) =>
-            document.Add(new IndependentTag
-            {
-                OwnerViewId = ownerViewId, HasLeader = addLeader, TagMode = tagMode,
-                TagOrientation = tagOrientation, TagHeadPosition = pnt, Category = new Category(BuiltInCategory.OST_GenericAnnotation, null, CategoryType.Annotation)
-            });
+            document.Add(new IndependentTag { Category = new Category(BuiltInCategory.OST_GenericAnnotation, null, CategoryType.Annotation) });
     }
 
     public class Connector
@@ -124,10 +108,9 @@ namespace Autodesk.Revit.DB
 
     public class MEPCurve : HostObject
     {
-        public ElementId SystemTypeId { get; protected set; } = ElementId.InvalidElementId;
-        protected static T Make<T>(Document doc, T curve, ElementId systemTypeId, ElementId typeId, ElementId levelId, XYZ start, XYZ end, BuiltInCategory category) where T : MEPCurve
+        protected static T Make<T>(Document doc, T curve, ElementId typeId, ElementId levelId, XYZ start, XYZ end, BuiltInCategory category) where T : MEPCurve
         {
-            curve.SystemTypeId = systemTypeId; curve.TypeId = typeId; curve.LevelId = levelId;
+            curve.TypeId = typeId; curve.LevelId = levelId;
             curve.Location = new LocationCurve(Line.CreateBound(start, end));
             curve.Category = new Category(category);
             return doc.Add(curve);
@@ -159,9 +142,9 @@ namespace Autodesk.Revit.DB.Mechanical
     public class Duct : MEPCurve
     {
         public static Duct Create(Document document, ElementId systemTypeId, ElementId ductTypeId, ElementId levelId, XYZ startPoint, XYZ endPoint) =>
-            Make(document, new Duct(), systemTypeId, ductTypeId, levelId, startPoint, endPoint, BuiltInCategory.OST_DuctCurves);
+            Make(document, new Duct(), ductTypeId, levelId, startPoint, endPoint, BuiltInCategory.OST_DuctCurves);
         public static Duct Create(Document document, ElementId ductTypeId, ElementId levelId, Connector startConnector, Connector endConnector) =>
-            Make(document, new Duct(), ElementId.InvalidElementId, ductTypeId, levelId, startConnector.Origin, endConnector.Origin, BuiltInCategory.OST_DuctCurves);
+            Make(document, new Duct(), ductTypeId, levelId, startConnector.Origin, endConnector.Origin, BuiltInCategory.OST_DuctCurves);
     }
 }
 
@@ -170,21 +153,16 @@ namespace Autodesk.Revit.DB.Plumbing
     public class Pipe : MEPCurve
     {
         public static Pipe Create(Document document, ElementId systemTypeId, ElementId pipeTypeId, ElementId levelId, XYZ startPoint, XYZ endPoint) =>
-            Make(document, new Pipe(), systemTypeId, pipeTypeId, levelId, startPoint, endPoint, BuiltInCategory.OST_PipeCurves);
+            Make(document, new Pipe(), pipeTypeId, levelId, startPoint, endPoint, BuiltInCategory.OST_PipeCurves);
         public static Pipe Create(Document document, ElementId pipeTypeId, ElementId levelId, Connector startConnector, Connector endConnector) =>
-            Make(document, new Pipe(), ElementId.InvalidElementId, pipeTypeId, levelId, startConnector.Origin, endConnector.Origin, BuiltInCategory.OST_PipeCurves);
+            Make(document, new Pipe(), pipeTypeId, levelId, startConnector.Origin, endConnector.Origin, BuiltInCategory.OST_PipeCurves);
     }
 }
 
 namespace Autodesk.Revit.DB.Architecture
 {
     public class Room : SpatialElement { }
-    public class RoomTag : Element
-    {
-        public Room Room { get; internal set; }
-        public XYZ TagHeadPosition { get; internal set; }
-        public ElementId OwnerViewId { get; internal set; }
-    }
+    public class RoomTag : Element { }
 }
 
 namespace Autodesk.Revit.DB
@@ -203,11 +181,7 @@ namespace Autodesk.Revit.Creation
         internal Document(Autodesk.Revit.DB.Document document) { m_doc = document; }
         /// <summary>A null view places the tag in the active view.</summary>
         public RoomTag NewRoomTag(LinkElementId roomId, UV point, ElementId viewId) =>
-            m_doc.Add(new RoomTag
-            {
-                Room = m_doc.GetElement(roomId.HostElementId) as Room, TagHeadPosition = new XYZ(point.U, point.V, 0),
-                OwnerViewId = viewId ?? m_doc.ActiveView?.Id, Category = new Category(BuiltInCategory.OST_RoomTags, null, CategoryType.Annotation)
-            });
+            m_doc.Add(new RoomTag { Category = new Category(BuiltInCategory.OST_RoomTags, null, CategoryType.Annotation) });
     }
 
     public class Application
@@ -225,7 +199,6 @@ namespace Autodesk.Revit.ApplicationServices
     {
         public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
         public event EventHandler<DocumentClosingEventArgs> DocumentClosing;
-        internal void OnDocumentClosing(Autodesk.Revit.DB.Document document) => DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(document));
         internal Autodesk.Revit.UI.UIDocument ActiveUIDocument { get; set; }
         internal Dictionary<string, List<Autodesk.Revit.UI.RibbonPanel>> RibbonTabs { get; } = new Dictionary<string, List<Autodesk.Revit.UI.RibbonPanel>>();
     }

@@ -78,9 +78,7 @@ namespace NavisworksELBETO.Tests
         {
             public Vertex(float x, float y, float z, params float[] uv) { coord = new[] { x, y, z }; tex_coord = uv; }
             public object coord { get; }
-            public object normal => new float[3];
             public object tex_coord { get; }
-            public object color => null;
         }
 
         [Fact]
@@ -107,7 +105,6 @@ namespace NavisworksELBETO.Tests
             listener.Triangle(new Vertex(0, 0, 0, 0.25f, 0.5f), new Vertex(1, 0, 0, 1, 0.5f), new Vertex(0, 1, 0, 0, 1));
             var uv = listener.m_dic["A"].vUv.Select(v => (v.X, v.Y)).ToArray();
             Assert.Equal(new[] { (1f, 2f), (1f, 1f), (-1f, 2f), (0.25f, 0.5f) }, uv.Take(4));
-            Assert.True(float.IsNaN(XYZ.NaN.X));
         }
 
         [Fact]

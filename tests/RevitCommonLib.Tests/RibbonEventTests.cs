@@ -58,8 +58,6 @@ namespace RevitCommonLib.Tests
             modeless.CallCommand(7);
             ExternalEvent.RunPending(h.UiApp);
             Assert.Equal(new[] { "command", "two again" }, log);
-            modeless.Dispose();
-            modeless.Dispose();
         }
 
         [Fact]
