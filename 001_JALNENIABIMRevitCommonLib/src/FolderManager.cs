@@ -97,7 +97,6 @@ namespace JALNENIA.BIM.RevitCommonLib
 
                 string rootPath = RootPath;
 
-                // The cache holds the root, then the count of family files, then their paths.
                 StringWriter paths = new StringWriter();
                 FillPath(ref rootPath, paths);
                 sw.WriteLine(paths.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Length);

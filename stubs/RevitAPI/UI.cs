@@ -211,14 +211,12 @@ namespace Autodesk.Revit.UI
 
     public class ComboBox : RibbonItem
     {
-        private readonly List<ComboBoxMember> m_items = new List<ComboBoxMember>();
-        public ComboBoxMember AddItem(ComboBoxMemberData data) { var m = (ComboBoxMember)From(data); m_items.Add(m); return m; }
+        public ComboBoxMember AddItem(ComboBoxMemberData data) => (ComboBoxMember)From(data);
     }
 
     public class RadioButtonGroup : RibbonItem
     {
-        private readonly List<ToggleButton> m_items = new List<ToggleButton>();
-        public ToggleButton AddItem(ToggleButtonData data) { var t = (ToggleButton)From(data); m_items.Add(t); return t; }
+        public ToggleButton AddItem(ToggleButtonData data) => (ToggleButton)From(data);
     }
 
     public class RibbonPanel
