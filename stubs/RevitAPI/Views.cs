@@ -52,7 +52,6 @@ namespace Autodesk.Revit.DB
     {
         public static ViewPlan Create(Document document, ElementId viewFamilyTypeId, ElementId levelId)
         {
-            var family = (document.GetElement(viewFamilyTypeId) as ViewFamilyType)?.ViewFamily;
             return document.Add(new ViewPlan
             {
                 TypeId = viewFamilyTypeId, LevelId = levelId,

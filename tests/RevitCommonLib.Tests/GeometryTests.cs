@@ -100,6 +100,29 @@ namespace RevitCommonLib.Tests
         }
 
         [Fact]
+        public void MarkHelpersReadTheElementsParameters()
+        {
+            var linear = h.Add(new DimensionType());
+            linear.AddParameter("DIM_STYLE_TYPE", (int)DimensionStyleType.Linear);
+            var angular = h.Add(new DimensionType());
+            angular.AddParameter("DIM_STYLE_TYPE", (int)DimensionStyleType.Angular);
+            h.Add(new DimensionType());
+            Assert.Equal(new[] { linear }, h.Doc.GetDimTypes(DimensionStyleType.Linear));
+            Assert.Equal(new[] { linear, angular }, h.Doc.GetDimTypes(DimensionStyleType.Linear, DimensionStyleType.Angular));
+
+            var family = h.Add(new Family { Name = "LzGridMark" });
+            family.AddParameter("轴网", 2);
+            family.AddParameter("说明", "text");
+            Assert.Equal(new Dictionary<string, int> { ["轴网"] = 2 }, h.Doc.GetCategoryElement("LzGridMark").ParamDict);
+
+            var tag = h.Add(new FamilyInstance());
+            tag.AddParameter("参照轴网1", "A");
+            tag.AddParameter("参照轴网2", "");
+            tag.AddParameter("参照轴网3", "3");
+            Assert.Equal(new[] { "A", "3" }, tag.GetRelationGridsNames(h.Doc));
+        }
+
+        [Fact]
         public void VersionHelperCreatesIntoTheDocument()
         {
             var level = h.Doc.CreateLevel(3);
