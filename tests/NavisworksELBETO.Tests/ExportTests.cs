@@ -180,12 +180,11 @@ namespace NavisworksELBETO.Tests
         public void ProgressWindowShowsMessageAndProgressAndClosesAtOneHundred()
         {
             LZProgressBarForm.Start();
-            var window = (LZProgressBarForm)typeof(LZProgressBarForm).GetField("m_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-            for (int i = 0; i < 100 && !window.IsHandleCreated; i++) System.Threading.Thread.Sleep(50);
             LZProgressBarForm.ShowMessage("导出几何");
             LZProgressBarForm.ShowProgress(40);
             Assert.Equal("导出几何", LZProgressBarForm.GetMessage());
-            Assert.Equal("当前进度 40%", Find<Label>(window, "lbPro").Text);
+            Assert.Equal("当前进度 40%", Find<Label>(Application.OpenForms.OfType<LZProgressBarForm>().Single(), "lbPro").Text);
+            Assert.True(LZProgressBarForm.IsStartedN());
             LZProgressBarForm.ShowProgress(100);
             LZProgressBarForm.Stop();
             Assert.Null(LZProgressBarForm.GetMessage());

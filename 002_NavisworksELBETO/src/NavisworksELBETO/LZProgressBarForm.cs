@@ -43,6 +43,9 @@ namespace NavisworksELBETO
             }
 
             IWin32Window owner = new WindowWrapper(System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle);
+            ManualResetEvent shown = new ManualResetEvent(false);
+            dlg.Shown += delegate { shown.Set(); };
+            dlg.IsStarted = true;
 
             // With ShowInTaskbar (the Form default) the dialog runs modally on its own thread so
             // the caller continues; otherwise ShowDialog blocks the calling thread until closed.
@@ -51,6 +54,9 @@ namespace NavisworksELBETO
                 m_instance = dlg;
                 m_instanceCaller = new System.Threading.Thread(new ThreadStart(delegate { m_instance.ShowDialog(); }));
                 m_instanceCaller.Start();
+                // Start returns once the window shows (under Mono, Invoke marshals only from then
+                // on), so ShowMessage and ShowProgress reach it on its own thread.
+                shown.WaitOne();
             }
             else
             {
@@ -59,10 +65,6 @@ namespace NavisworksELBETO
             }
         }
 
-        /// <summary>
-        /// Calls before the handle exists are dropped, so early messages right after Start can be
-        /// lost.
-        /// </summary>
         public static void ShowMessage(string message)
         {
             if (m_instance != null && m_instance.IsHandleCreated)
