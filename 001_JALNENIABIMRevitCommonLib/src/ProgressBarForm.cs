@@ -52,14 +52,15 @@ namespace JALNENIA.BIM.RevitCommonLib
                 m_instanceCaller = new Thread(new ThreadStart(delegate
                 {
                     m_instance = new ProgressBarForm();
-                    m_instance.HandleCreated += delegate { created.Set(); };
+                    m_instance.Shown += delegate { created.Set(); };
                     m_instance.IsStarted = true;
                     Application.Run(m_instance);
                 }));
                 // A background thread, so an open window does not keep the process alive.
                 m_instanceCaller.IsBackground = true;
                 m_instanceCaller.Start();
-                // Start returns once the window exists, so ShowMessage and Stop reach it.
+                // Start returns once the window shows (under Mono, Invoke marshals only from then
+                // on), so ShowMessage and Stop reach it on its own thread.
                 created.WaitOne();
             }
         }
