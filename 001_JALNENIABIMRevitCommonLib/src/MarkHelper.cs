@@ -367,7 +367,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         public static IEnumerable<PlanarFace> FilterFaceByLevelValue(this Level bottomLevel, Level topLevel, IEnumerable<PlanarFace> planarFaces, Line topLine)
         {
             // Faces are filtered first between the two levels' ProjectElevation values, then by
-            // branches on level spacing that re-test against Elevation. Elevation and
+            // branches on level spacing that re-test between their Elevation values. Elevation and
             // ProjectElevation can differ when the level's elevation base is not the project
             // origin. Results are yielded lazily.
             double topLineY = topLine.GetEndPoint(1).Y;
@@ -378,13 +378,13 @@ namespace JALNENIA.BIM.RevitCommonLib
                 {
                     if (topLevel.Elevation - bottomLevel.Elevation > LZMarkData.Thickness)
                     {
-                        if (planarFace.IsRangeValue(topLevel.Elevation, topLevel.Elevation, topLine))
+                        if (planarFace.IsRangeValue(bottomLevel.Elevation, topLevel.Elevation, topLine))
                         {
                             yield return planarFace;
                         }
                     }else if (LZMarkData.IsAboveLevel(topLevel.Elevation))
                     {
-                        if (planarFace.IsRangeValue(topLevel.Elevation, topLevel.Elevation, topLine))
+                        if (planarFace.IsRangeValue(bottomLevel.Elevation, topLevel.Elevation, topLine))
                         {
                             
                             // This is the largest squared horizontal distance from topLine's end
@@ -402,7 +402,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 
                             yield return planarFace;
                         }
-                    }else if (planarFace.IsRangeValue(topLevel.Elevation, topLevel.Elevation, topLine))
+                    }else if (planarFace.IsRangeValue(bottomLevel.Elevation, topLevel.Elevation, topLine))
                     {
                         yield return planarFace;
                     }
@@ -483,7 +483,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             for (int index = grids.Count - 1; index >= 0; index--)
             {
                 Grid grid = grids[index];
-                if (m_doc.GetGridCollector()
+                if (new FilteredElementCollector(m_doc).OfClass(typeof(FamilyInstance))
                     .WhereElementIsNotElementType()
                     .Cast<FamilyInstance>()
                     .Any(f => f.Symbol.Family.Id == wall.Document.GetCategoryElement("LzGridMark").family.Id
@@ -511,7 +511,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                 {
                     // Walls are tested in order, and the scan for this grid stops at the first
                     // wall with no matching mark.
-                    if (m_doc.GetGridCollector()
+                    if (new FilteredElementCollector(m_doc).OfClass(typeof(FamilyInstance))
                         .WhereElementIsNotElementType()
                         .Cast<FamilyInstance>()
                         .Any(f => f.Symbol.Family.Id == wall.Document.GetCategoryElement("LzGridMark").family.Id
@@ -581,10 +581,9 @@ namespace JALNENIA.BIM.RevitCommonLib
             {
                 foreach (Edge edge in edges)
                 {
-                    // Only arcs are skipped, so every other edge must be a line for the cast
-                    // below.
+                    // Only line edges are used; arcs and other curves are skipped.
                     Curve curve = edge.AsCurveFollowingFace(0);
-                    if (curve is Arc) continue;
+                    if (!(curve is Line)) continue;
                     Line line = (curve as Line);
                     // Horizontal mode compares against the edge's horizontal normal (edge × Z);
                     // vertical mode compares against Z itself.
@@ -641,8 +640,6 @@ namespace JALNENIA.BIM.RevitCommonLib
                     }
                 }
 
-                // In horizontal mode, OrderLzMarkData calls First, so a run with no matches throws
-                // InvalidOperationException.
                 datas = OrderLzMarkData(datas, isHorizontal);
             }
             catch (Exception)
@@ -665,7 +662,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                 foreach (Edge edge in edges)
                 {
                     Curve curve = edge.AsCurveFollowingFace(0);
-                    if (curve is Arc) continue;
+                    if (!(curve is Line)) continue;
                     Line line = (curve as Line);
                     XYZ dir = isHorizontal
                         ? line.Direction.CrossProduct(XYZ.BasisZ).Normalize()
@@ -759,7 +756,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             List<LZMarkData> datas =
                 (from edge in edges
                  let curve = edge.AsCurveInView(5)
-                 where !(curve is Arc)
+                 where curve is Line
                  let line = curve as Line
                  let dir = isHorizontal ? line.Direction.CrossProduct(XYZ.BasisZ).Normalize() : XYZ.BasisZ
                  from grid in grids
@@ -773,8 +770,6 @@ namespace JALNENIA.BIM.RevitCommonLib
                  where !(isHorizontal && Math.Abs(level.ProjectElevation - line.GetEndPoint(0).Z) > 0.0001)
                  where isHorizontal || (level.ProjectElevation <= line.GetEndPoint(0).Z)
                  select new LZMarkData(grid, edge, level)).ToList();
-            // Returning early also keeps the empty list away from OrderLzMarkData, which calls
-            // First in horizontal mode.
             if (datas.Count == 0)
             {
                 return null;
@@ -796,7 +791,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             List<LZMarkData> datas =
                 (from edge in edges
                  let curve = edge.AsCurveInView(5)
-                 where !(curve is Arc)
+                 where curve is Line
                  let line = curve as Line
                  let dir = isHorizontal ? line.Direction.CrossProduct(XYZ.BasisZ).Normalize() : XYZ.BasisZ
                  from grid in grids
@@ -829,11 +824,11 @@ namespace JALNENIA.BIM.RevitCommonLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static List<LZMarkData> OrderLzMarkData(List<LZMarkData> datas, bool isHorizontal)
         {
-            // The first entry's DataFromFace decides the ordering for the whole list. The list
-            // must not be empty in horizontal mode, or First throws.
+            // The first entry's DataFromFace decides the ordering for the whole list; an empty list
+            // stays empty.
             if (isHorizontal)
             {
-                if (datas.First().DataFromFace)
+                if (datas.FirstOrDefault()?.DataFromFace == true)
                 {
                     datas = datas.OrderByDescending(d => d.Area).ToList();
                 }
@@ -906,7 +901,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             double differ = Math.Abs(pointmax.Z - pointmin.Z)*0.01;
             // Only instances whose family name is exactly "LzLevelMark" (case-sensitive) are
             // counted as existing level marks.
-            List<XYZ> points = view.Document.GetFamilyInstance(level.Id, BuiltInCategory.OST_GenericAnnotation)
+            List<XYZ> points = view.Document.GetElementsFamilyFilteredByLevel("LzLevelMark", level.Id).OfType<FamilyInstance>()
                 .Where(inst => inst.Symbol.Family.Name.Equals("LzLevelMark"))
                 .Select(inst => inst.GetAnnotationPosition())
                 .ToList();

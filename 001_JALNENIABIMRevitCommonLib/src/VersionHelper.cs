@@ -53,12 +53,12 @@ namespace JALNENIA.BIM.RevitCommonLib
 		{
 			if (view is View3D)
 			{
-				var tag3D = doc.Create.NewRoomTag(new LinkElementId(room.Id), uv, view.Id);
+				var tag3D = doc.Create.NewRoomTag(new LinkElementId(room.Id), uv, null);
 				return tag3D;
 			}
 			else
 			{
-				var tagPlan = doc.Create.NewRoomTag(new LinkElementId(room.Id), uv, null);
+				var tagPlan = doc.Create.NewRoomTag(new LinkElementId(room.Id), uv, view.Id);
 				return tagPlan;
 			}
 

@@ -180,7 +180,7 @@ namespace Autodesk.Revit.Creation
         internal Document(Autodesk.Revit.DB.Document document) { m_doc = document; }
         /// <summary>A null view places the tag in the active view.</summary>
         public RoomTag NewRoomTag(LinkElementId roomId, UV point, ElementId viewId) =>
-            m_doc.Add(new RoomTag { Category = new Category(BuiltInCategory.OST_RoomTags, null, CategoryType.Annotation) });
+            m_doc.Add(new RoomTag { Category = new Category(BuiltInCategory.OST_RoomTags, null, CategoryType.Annotation), OwnerViewId = viewId ?? m_doc.ActiveView?.Id });
     }
 
     public class Application

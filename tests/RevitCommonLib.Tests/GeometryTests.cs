@@ -61,7 +61,8 @@ namespace RevitCommonLib.Tests
             var data = MarkHelper.GetLzMarkData(edges, new List<Grid> { grid }, levels, true, Transform.Identity);
             var expected = Enumerable.Repeat(9.0, 6).Concat(Enumerable.Repeat(3.0, 5)).Concat(new[] { 12.0, 6, 6 });
             Assert.Equal(expected, data.Select(d => d.Level.Elevation));
-            Assert.Throws<System.InvalidOperationException>(() => MarkHelper.GetLzMarkData(edges, new List<Grid>(), levels, true, Transform.Identity));
+            Assert.Empty(MarkHelper.GetLzMarkData(edges, new List<Grid>(), levels, true, Transform.Identity));
+            Assert.Empty(MarkHelper.GetLzMarkData(edges, new List<Grid>(), levels, true, Transform.Identity, XYZ.Zero));
         }
 
         [Fact]
@@ -97,6 +98,10 @@ namespace RevitCommonLib.Tests
             Assert.Equal(4, data[0].Area, 6);
             Assert.Same(face.Reference, MarkHelper.GetRefByFaceAndGrid(new List<PlanarFace> { face }, new List<Grid> { grid }).get_Item(0));
             Assert.Null(MarkHelper.GetRefByFaceAndGrid(new List<PlanarFace> { face }, new List<Grid>()));
+
+            var side = new[] { Host.L(0, 0, 1, 0, 1, 1), Host.L(0, 1, 1, 0, 1, 2), Host.L(0, 1, 2, 0, 0, 2), Host.L(0, 0, 2, 0, 0, 1) };
+            var wallFace = new PlanarFace(new XYZ(0, 0, 1), XYZ.BasisY, XYZ.BasisZ, new[] { side });
+            Assert.Same(wallFace, Level.Create(h.Doc, 0).FilterFaceByLevelValue(Level.Create(h.Doc, 3), new[] { wallFace }, Host.L(0, 5, 0, 0, 6, 0)).Single());
         }
 
         [Fact]
@@ -120,6 +125,29 @@ namespace RevitCommonLib.Tests
             tag.AddParameter("参照轴网2", "");
             tag.AddParameter("参照轴网3", "3");
             Assert.Equal(new[] { "A", "3" }, tag.GetRelationGridsNames(h.Doc));
+
+            tag.Symbol = h.Add(new FamilySymbol { Name = "m", Family = family });
+            var wall = h.Add(new Wall());
+            wall.AddParameter("轴网", 3);
+            wall.AddParameter("参照轴网1", "A");
+            wall.AddParameter("参照轴网2", "");
+            var gridA = Grid.Create(h.Doc, Host.L(0, 0, 0, 10, 0, 0));
+            gridA.Name = "A";
+            var gridB = Grid.Create(h.Doc, Host.L(0, 5, 0, 10, 5, 0));
+            var grids = new List<Grid> { gridA, gridB };
+            h.Doc.ExcludeGrids(grids, wall);
+            Assert.Equal(new[] { gridB }, grids);
+            grids.Insert(0, gridA);
+            h.Doc.ExcludeGrids(grids, new List<Wall> { wall }, XYZ.Zero);
+            Assert.Equal(new[] { gridB }, grids);
+
+            var level3 = Level.Create(h.Doc, 3);
+            var levelMark = h.Add(new Family { Name = "LzLevelMark" });
+            h.Add(new FamilyInstance { Symbol = h.Add(new FamilySymbol { Family = levelMark }), LevelId = level3.Id, Location = new LocationPoint(new XYZ(0, 0, 3)) });
+            var elevation = h.Add(new View { BoundingBox = new BoundingBoxXYZ { Max = new XYZ(10, 10, 50) } });
+            var levels = new List<Level> { level3, Level.Create(h.Doc, 6) };
+            MarkHelper.FilterMarkLevel(levels, new XYZ(1, 1, 3), elevation);
+            Assert.Equal(6, levels.Single().Elevation);
         }
 
         [Fact]
@@ -137,6 +165,9 @@ namespace RevitCommonLib.Tests
             Assert.Equal(4, ((LocationCurve)pipe.Location).Curve.Length);
             Assert.Equal(3, h.Doc.CreateGrid(Host.L(0, 0, 0, 1, 0, 0)).Curve.GetEndPoint(1).X + 2);
             Assert.Null(h.Add(new Element()).LzGetMaterials(true));
+            var plan = h.Add(new ViewPlan());
+            h.Doc.ActiveView = h.Add(new View());
+            Assert.Equal(plan.Id, h.Doc.LzNewRoomTag(h.Add(new Autodesk.Revit.DB.Architecture.Room()), new UV(0, 0), plan).OwnerViewId);
         }
 
         [Fact]
