@@ -237,14 +237,14 @@ namespace JALNENIA.BIM.RevitCommonLib
         }
 
         /// <summary>
-        /// The ImportInstance check runs only when the type lookup throws. An element whose type
-        /// has any other family name returns false without reaching it.
+        /// A DWG block or an ImportInstance is accepted. An element with no usable type throws in
+        /// the type lookup, and then only the ImportInstance check decides.
         /// </summary>
         public bool AllowElement(Element elem)
         {
             try
             {
-                return (this.m_doc.GetElement(elem.GetTypeId()) as ElementType).FamilyName == "DWG 块";
+                return (this.m_doc.GetElement(elem.GetTypeId()) as ElementType).FamilyName == "DWG 块" || this.m_doc.GetElement(elem.Id) is ImportInstance;
             }
             catch
             {

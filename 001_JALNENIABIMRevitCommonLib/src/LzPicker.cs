@@ -164,9 +164,9 @@ namespace JALNENIA.BIM.RevitCommonLib
             // whenever Start returns.
             TransactionStatus status = transaction.Start();
             XYZ selPt = null;
-            LzPickPoint(this.m_uidoc, null, tips, out selPt, snap);
+            if (!LzPickPoint(this.m_uidoc, null, tips, out selPt, snap)) selPt = null;
             transaction.RollBack();
-            // On a cancelled or failed pick this returns XYZ.Zero, not null.
+            // On a cancelled or failed pick this returns null.
             return selPt;
         }
 

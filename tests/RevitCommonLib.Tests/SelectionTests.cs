@@ -47,6 +47,10 @@ namespace RevitCommonLib.Tests
             Assert.False(new SelectionFilter<Wall>(h.Doc, BuiltInCategory.OST_Floors).AllowElement(wall));
             Assert.False(new SelectionFilter<Wall>(h.Doc, e => e.Name == "x").AllowElement(wall));
             Assert.True(new SelectionFilter<Wall>(h.Doc, (System.Func<Element, bool>)null).AllowElement(wall));
+
+            var cad = h.Add(new ImportInstance { TypeId = h.Add(new ElementType { FamilyName = "a.dwg" }).Id });
+            Assert.True(new DWGBlockOrAnyOtherFilter(h.Doc).AllowElement(cad));
+            Assert.False(new DWGBlockOrAnyOtherFilter(h.Doc).AllowElement(wall));
         }
 
         [Fact]
@@ -82,7 +86,7 @@ namespace RevitCommonLib.Tests
             Assert.False(picker.LzPickPoint(h.UiApp.ActiveUIDocument, null, "p", out XYZ none, null));
             Assert.True(none.IsZeroLength());
             var trans = new Transaction(h.Doc, "pick");
-            Assert.True(picker.PickPointUnderTransaction(trans, "p").IsZeroLength());
+            Assert.Null(picker.PickPointUnderTransaction(trans, "p"));
             Assert.Equal(TransactionStatus.RolledBack, trans.GetStatus());
         }
 
