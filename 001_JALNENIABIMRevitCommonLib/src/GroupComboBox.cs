@@ -193,9 +193,10 @@ namespace JALNENIA.BIM.RevitCommonLib
         {
             var items = Items;
             var maxwidth = 0;
+            using (Graphics graphics = base.CreateGraphics())
             foreach (object o in items)
             {
-                maxwidth = Math.Max(maxwidth, base.CreateGraphics().MeasureString(((GroupComboBoxItem)o).DisplayText, Font).ToSize().Width);
+                maxwidth = Math.Max(maxwidth, graphics.MeasureString(((GroupComboBoxItem)o).DisplayText, Font).ToSize().Width);
             }
             DropDownWidth = maxwidth + 60;
             base.OnDropDown(e);
@@ -227,7 +228,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                             dsource.Add((GroupComboBox)row.Cells[2].Value);
                         }
 
-                        var index = dsource.ToList().IndexOf(this.Parent as GroupComboBox);
+                        var index = dsource.ToList().IndexOf(this);
                         try
                         {
                             var currentItem = ((GroupComboBoxItem)(dsource[index + 1]).Items[0]);

@@ -43,8 +43,11 @@ namespace JALNENIA.BIM.RevitCommonLib
             {
                 try
                 {
-                    e.Graphics.DrawString(" ", Font, new SolidBrush(e.BackColor), back);
-                    e.Graphics.DrawString(" ", Font, new SolidBrush(e.BackColor), imageback);
+                    using (SolidBrush backBrush = new SolidBrush(e.BackColor))
+                    {
+                        e.Graphics.DrawString(" ", Font, backBrush, back);
+                        e.Graphics.DrawString(" ", Font, backBrush, imageback);
+                    }
                 }
                 catch { }
                 var item = (ImageGroupComboBoxItem)Items[e.Index];
@@ -53,7 +56,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                     default:
                         // The label is ImageIndex plus one, so index 0 shows "[1]" and -1 shows
                         // "[0]".
-                        e.Graphics.DrawString("[" + (item.ImageIndex+1).ToString() + "]", Font, new SolidBrush(Color.Gray), back);
+                        e.Graphics.DrawString("[" + (item.ImageIndex+1).ToString() + "]", Font, Brushes.Gray, back);
                         break;
                 }
                 // A non-negative ImageIndex must be below ImageList.Images.Count.
@@ -61,7 +64,11 @@ namespace JALNENIA.BIM.RevitCommonLib
                 {
                     e.Graphics.DrawImageUnscaled(imgs.Images[item.ImageIndex], imageback.Location);
                 }
-                e.Graphics.DrawString(item.Text, new Font(Font.FontFamily,Font.Size ,item.Bold?FontStyle.Bold:FontStyle.Regular), new SolidBrush(item.ForeColor), text);
+                using (Font itemFont = new Font(Font.FontFamily,Font.Size ,item.Bold?FontStyle.Bold:FontStyle.Regular))
+                using (SolidBrush itemBrush = new SolidBrush(item.ForeColor))
+                {
+                    e.Graphics.DrawString(item.Text, itemFont, itemBrush, text);
+                }
             }
         }
 
@@ -76,9 +83,10 @@ namespace JALNENIA.BIM.RevitCommonLib
         {
             var items = Items;
             var maxwidth = 0;
+            using (Graphics graphics = base.CreateGraphics())
             foreach (object o in items)
             {
-                maxwidth = Math.Max(maxwidth, base.CreateGraphics().MeasureString(((ImageGroupComboBoxItem)o).Text, Font).ToSize().Width);
+                maxwidth = Math.Max(maxwidth, graphics.MeasureString(((ImageGroupComboBoxItem)o).Text, Font).ToSize().Width);
             }
             DropDownWidth = maxwidth + 60;
             base.OnDropDown(e);

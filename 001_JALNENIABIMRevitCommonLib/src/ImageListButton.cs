@@ -32,11 +32,11 @@ namespace JALNENIA.BIM.RevitCommonLib
             }
         }
 
-        // Fields
-        private int m_buttonCount;
-        private int m_buttonSize;
+        // Fields, starting at the declared defaults, which the designer does not write out
+        private int m_buttonCount = 4;
+        private int m_buttonSize = 32;
         private int m_buttonDistance;
-        private FlatStyle m_style;
+        private FlatStyle m_style = FlatStyle.Popup;
         private ImageList m_imageList;
         private string[] m_tips;
         /// <summary>
@@ -179,8 +179,13 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// </summary>
         private void SetButtons()
         {
-            // Every rebuild throws away all inner buttons and creates new ones, so references
-            // taken from the indexer go stale.
+            // Every rebuild disposes all inner buttons and creates new ones, so references taken
+            // from the indexer go stale.
+            foreach (ImgButton oldButton in m_buttonList)
+            {
+                tips.SetToolTip(oldButton, null);
+                oldButton.Dispose();
+            }
             this.Controls.Clear();
             m_buttonList.Clear();
             // A distance of 0 (the field's initial value) is treated as 4.

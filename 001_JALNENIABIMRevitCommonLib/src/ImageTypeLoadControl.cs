@@ -206,7 +206,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                 {
                     // LoadFamily modifies the document, so it needs an open transaction. If it
                     // throws, the transaction is disposed without Commit, which rolls it back.
-                    using (Transaction trans = new Transaction(m_uiapp.ActiveUIDocument.Document, "Load Type"))
+                    using (Transaction trans = new Transaction(m_doc, "Load Type"))
                     {
                         trans.Start();
                         m_doc.LoadFamily(m_famiyPath);

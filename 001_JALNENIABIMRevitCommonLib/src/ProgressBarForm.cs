@@ -52,6 +52,12 @@ namespace JALNENIA.BIM.RevitCommonLib
                 m_instanceCaller = new Thread(new ThreadStart(delegate
                 {
                     m_instance = new ProgressBarForm();
+                    // (0,0) keeps the window at the screen centre.
+                    if (0 != nTop || 0 != nleft)
+                    {
+                        m_instance.StartPosition = FormStartPosition.Manual;
+                        m_instance.Location = new Point(nleft, nTop);
+                    }
                     m_instance.Shown += delegate { created.Set(); };
                     m_instance.IsStarted = true;
                     Application.Run(m_instance);

@@ -110,7 +110,6 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         public void ShowAsRevitChild(ExternalCommandData cmdData, bool sizable = false)
         {
-            Show();
             SetFormLocation(cmdData);
             ShowAsRevitChild(cmdData.Application.ActiveUIDocument, sizable);
         }
@@ -225,10 +224,11 @@ namespace JALNENIA.BIM.RevitCommonLib
         private void SetClosingAction(UIDocument uidoc)
         {
             // The handler is on the application, so closing any document closes this form, not
-            // only the one passed in.
+            // only the one passed in. It is removed again when the form closes.
             if (uidoc != null)
             {
                 uidoc.Application.Application.DocumentClosing += DocClosing;
+                FormClosed += (sender, e) => uidoc.Application.Application.DocumentClosing -= DocClosing;
             }
         }
 

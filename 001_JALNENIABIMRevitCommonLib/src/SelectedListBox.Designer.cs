@@ -93,6 +93,9 @@ namespace JALNENIA.BIM.RevitCommonLib
             // 
             // pnlButtons
             // 
+            this.pnlButtons.Controls.Add(this.btnRemove);
+            this.pnlButtons.Controls.Add(this.btnAddAll);
+            this.pnlButtons.Controls.Add(this.btnAdd);
             this.pnlButtons.Location = new System.Drawing.Point(291, 0);
             this.pnlButtons.Name = "pnlButtons";
             this.pnlButtons.Size = new System.Drawing.Size(132, 277);
@@ -104,9 +107,6 @@ namespace JALNENIA.BIM.RevitCommonLib
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.pnlButtons);
             this.Controls.Add(this.lstRight);
-            this.Controls.Add(this.btnRemove);
-            this.Controls.Add(this.btnAddAll);
-            this.Controls.Add(this.btnAdd);
             this.Controls.Add(this.lstLeft);
             this.Name = "SelectedListBox";
             this.Size = new System.Drawing.Size(810, 280);

@@ -137,18 +137,19 @@ namespace JALNENIA.BIM.RevitCommonLib
         #region Overriders
 
         /// <summary>
-        /// Right list keeps its width; the left list gets a third of the combined width minus half
-        /// the panel. With 225 + 225 + 132 = 582, left becomes 582 / 3 − 66 = 128.
+        /// The two lists share the control's width beside the button panel, half each. With 810
+        /// and a 132 panel, each list becomes (810 − 132) / 2 = 339.
         /// </summary>
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
 
-            int totalWidth = lstLeft.Width + lstRight.Width + pnlButtons.Width;
+            int totalWidth = Width;
 
-            lstLeft.Width = (int)(totalWidth / 3.0 - (pnlButtons.Width / 2.0));
+            lstLeft.Width = (int)((totalWidth - pnlButtons.Width) / 2.0);
             pnlButtons.Left = lstLeft.Right;
             lstRight.Left = pnlButtons.Right;
+            lstRight.Width = totalWidth - lstRight.Left;
 
             btnAdd.Left = (pnlButtons.Width - btnAdd.Width) / 2;
             btnAddAll.Left = (pnlButtons.Width - btnAddAll.Width) / 2;

@@ -195,6 +195,24 @@ namespace RevitCommonLib.Tests
             Assert.Equal("箱门A", grid.Rows[0].Cells["new"].FormattedValue);
         }
 
+        [Fact]
+        public void GroupComboBoxInTheFittingFormAdvancesTheNextRowsBox()
+        {
+            var form = new TitleFittingHelper.FittingForm();
+            form.dataGridView1.Columns.Add("a", "a");
+            form.dataGridView1.Columns.Add("b", "b");
+            form.dataGridView1.Columns.Add("c", "c");
+            var boxes = Enumerable.Range(0, 3).Select(i => new GroupComboBox()).ToList();
+            foreach (var box in boxes)
+            {
+                box.Items.AddRange(new object[] { new GroupComboBoxItem("门", 0), new GroupComboBoxItem("M1", 5), new GroupComboBoxItem("无", -1) });
+                form.dataGridView1.Rows.Add("", "", box);
+            }
+            form.Controls.Add(boxes[1]);
+            boxes[1].SelectedIndex = 2;
+            Assert.Equal(new[] { -1, 2, 1 }, boxes.Select(b => b.SelectedIndex));
+        }
+
         class HookGrid : LzDataGridView
         {
             public readonly List<string> Calls = new List<string>();
@@ -242,6 +260,12 @@ namespace RevitCommonLib.Tests
             Assert.Equal(new object[] { "b" }, box.SelectedItems);
             Assert.True(events.Single().IsAdded);
             Assert.Equal(3, events[0].Objects.Count);
+
+            box.Size = new System.Drawing.Size(400, 200);
+            box.ButtonWidth = 60;
+            var panel = Ui.Find<Panel>(box, "pnlButtons");
+            Assert.Equal(new[] { 170, 170, 230, 170 }, new[] { Ui.Find<ListBox>(box, "lstLeft").Width, panel.Left, Ui.Find<ListBox>(box, "lstRight").Left, Ui.Find<ListBox>(box, "lstRight").Width });
+            Assert.Same(panel, Ui.Find<Button>(box, "btnAdd").Parent);
         }
 
         [Fact]
@@ -269,6 +293,7 @@ namespace RevitCommonLib.Tests
             buttons.SetButtonColor(1);
             Assert.Equal(System.Drawing.Color.LightGreen, buttons[1].BackColor);
             Assert.NotEqual(System.Drawing.Color.LightGreen, buttons[2].BackColor);
+            Assert.Equal(FlatStyle.Popup, new ImageListButton { Width = 100 }[3].FlatStyle);
         }
 
         class OpeningCombo : AutoSizeComboBox { public void Open() => OnDropDown(EventArgs.Empty); }
