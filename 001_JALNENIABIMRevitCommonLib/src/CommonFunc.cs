@@ -54,8 +54,8 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         public int Compare(XYZ pt1, XYZ pt2)
         {
-            // Orders points by ascending distance from refPoint.
-            return m_referencePoint.DistanceTo(pt1) < m_referencePoint.DistanceTo(pt2) ? -1 : 1;
+            // Orders points by ascending distance from refPoint; equal distances compare equal.
+            return m_referencePoint.DistanceTo(pt1).CompareTo(m_referencePoint.DistanceTo(pt2));
         }
     }
     public class PointComparer : IEqualityComparer<XYZ>

@@ -126,7 +126,9 @@ namespace JALNENIA.BIM.RevitCommonLib
             var xmlNode = xmlDoc.CreateElement(_form.Name);
             var xmlChildNode = xmlDoc.CreateElement(key);
             xmlNode.AppendChild(xmlChildNode);
-            xmlDoc.SelectSingleNode("Root").AppendChild(xmlNode);
+            // The form node is added only while the file has none, so reads add no duplicates.
+            if (xmlDoc.SelectSingleNode("Root/" + _form.Name) == null)
+                xmlDoc.SelectSingleNode("Root").AppendChild(xmlNode);
             XmlNode node = _xmlDoc.SelectSingleNode("Root/" + _form.Name + "/" + key);
             // A missing key or a missing Value attribute yields "".
             if (node != null && node.Attributes["Value"] != null)
@@ -161,7 +163,8 @@ namespace JALNENIA.BIM.RevitCommonLib
                     keyValuePairs.Add(key, "");
                 }
             }
-            xmlDoc.SelectSingleNode("Root").AppendChild(xmlNode);
+            if (xmlDoc.SelectSingleNode("Root/" + _form.Name) == null)
+                xmlDoc.SelectSingleNode("Root").AppendChild(xmlNode);
             
             return keyValuePairs;
         }
@@ -259,7 +262,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                     {
                         if (control.Key == node.Name)
                         {
-                            GetControlState(xnodePre, ((GroupBox)control.Value).Controls.Cast<Control>().ToDictionary(cc => cc.Name));
+                            return GetControlState(xnodePre, ((GroupBox)control.Value).Controls.Cast<Control>().ToDictionary(cc => cc.Name));
                         }
                     }
                 }

@@ -90,15 +90,17 @@ namespace JALNENIA.BIM.RevitCommonLib
                     sr.Close();
                 }
 
+                string rootPath = RootPath;
+
+                // The folders are scanned before the cache is opened, so a failing scan leaves the
+                // old cache whole and no file open.
+                StringWriter paths = new StringWriter();
+                FillPath(ref rootPath, paths);
+
                 // Overwrites the cache, since append is false.
                 StreamWriter sw = new StreamWriter(mark, false);
 
                 sw.WriteLine(RootPath);
-
-                string rootPath = RootPath;
-
-                StringWriter paths = new StringWriter();
-                FillPath(ref rootPath, paths);
                 sw.WriteLine(paths.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Length);
                 sw.Write(paths);
 
@@ -228,6 +230,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             // Counts cached paths and returns 0 when the cache is missing or any read fails. In
             // NeglectCase and NeglectAll modes, a file counts only when its direct parent path
             // equals some folder's Path exactly.
+            StreamReader sr = null;
             try
             {
                 int total = 0;
@@ -241,7 +244,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 
                 if (!File.Exists(mark)) return total;
 
-                StreamReader sr = new StreamReader(mark);
+                sr = new StreamReader(mark);
 
                 string filePath = sr.ReadLine();
 
@@ -278,6 +281,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             }
             catch (Exception)
             {
+                sr?.Close();
                 return 0;
             }
         }

@@ -12,8 +12,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// <param name="strLogFile"></param>
         public LZFileLogger(string strLogFile)
         {
-            // With an empty path no logger is created, and the log methods below then have none to
-            // use.
+            // With an empty path no logger is created, and the log methods below then do nothing.
             if (strLogFile != string.Empty)
             {
                 string folder = Path.GetDirectoryName(strLogFile);
@@ -37,7 +36,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// </summary>
         public void ClearLog()
         {
-            m_Logger.Clear(); 
+            m_Logger?.Clear(); 
         }
 
         /// <summary>
@@ -46,7 +45,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// <param name="strLog">日志信息</param>
         public void InfoLog(string strLog)
         {
-            m_Logger.Info(strLog); 
+            m_Logger?.Info(strLog); 
         }
 
         /// <summary>
@@ -55,7 +54,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// <param name="strLog">日志消息</param>
         public void ErrorLog(string strLog)
         {
-            m_Logger.Error(strLog); 
+            m_Logger?.Error(strLog); 
         }
 
         /// <summary>
@@ -64,7 +63,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// <param name="strLog">日志消息</param>
         public void WarnLog(string strLog)
         {
-            m_Logger.Warn(strLog); 
+            m_Logger?.Warn(strLog); 
         }
 
     }
