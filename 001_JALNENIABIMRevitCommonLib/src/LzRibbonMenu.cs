@@ -469,18 +469,20 @@ namespace JALNENIA.BIM.RevitCommonLib
         {
             m_pushButton = pushButton;
 
-            // Adding an element that already has a parent clones it, so switchNode keeps its
-            // children and each holder gets its own copy.
+            // Adding an element that already has a parent clones it, so the nodes keep their
+            // children. The first holder gets the switched look, the second the button's own node
+            // (its text is an attribute there), so switching twice restores the original look.
             m_contentNode1 = new XElement("tmp");
             m_contentNode2 = new XElement("tmp");
             foreach (var n in switchNode.Elements().ToList())
             {
                 try { m_contentNode1.Add(n); } catch { }
             }
-            foreach (var n in switchNode.Elements().ToList())
+            foreach (var n in switchNode.Parent.Elements().ToList())
             {
                 try { m_contentNode2.Add(n); } catch { }
             }
+            m_contentNode2.SetElementValue("text", switchNode.Parent.Get("text"));
             m_imgLocation = imgLocation;
         }
         public void Switch()
