@@ -21,6 +21,9 @@ namespace NavisworksELBETO.Tests
             });
             Assert.Equal("墙", CNavisWorksFun.GetPropertyByText("专业", item.PropertyCategories, Model.LzProperties, "无"));
             Assert.Equal("无", CNavisWorksFun.GetPropertyByText("楼层", item.PropertyCategories, Model.LzProperties, "无"));
+            var mapped = new ModelItem("m", "Element", "元素", new[] { new PropertyCategory("元素", "元素", new[] { Model.P("标高", "F3", "Level") }) });
+            Assert.Equal("F3", CNavisWorksFun.GetPropertyByText("楼层", mapped.PropertyCategories, Model.LzProperties, "无"));
+            Assert.Equal("无", CNavisWorksFun.GetPropertyByText("楼层", mapped.PropertyCategories, new List<LzProperty>(), "无"));
             Assert.Equal("墙", CNavisWorksFun.GetPropertyByName(item, "元素", "Discipline", "无"));
             Assert.Equal("无", CNavisWorksFun.GetPropertyByDisplayName(item, "其他", "专业", "无"));
             var values = item.PropertyCategories.SelectMany(c => c.Properties).Skip(2).Select(p => CNavisWorksFun.VariantDataToString(p.Value));
@@ -48,6 +51,10 @@ namespace NavisworksELBETO.Tests
             Assert.Equal(new[] { "暖通", "SF-1送风", "无关联", "风管1" }, new[] { d.m_strCategoryTreeName, d.m_strCategory, d.m_strLevelName, d.m_strProperty });
             Assert.True(d.m_bIsHasSyS);
             Assert.Equal(new[] { "A", "SF-1" }, d.m_listSysName);
+
+            var broken = new ModelItem("坏", "Element", "元素", new[] { new PropertyCategory("元素", "元素", new[] { Model.P("长度", "?", "Length", VariantDataType.Double) }) });
+            Model.Open("/tmp/m.json", new[] { wall, broken.With(Model.Box(1, 1, 1)) });
+            Assert.Throws<FormatException>(() => CNavisWorksFun.GetElementsTree(NavisworksApplication.GetLzCat(), Model.LzProperties, ref data));
         }
 
         [Fact]
@@ -95,6 +102,11 @@ namespace NavisworksELBETO.Tests
             Assert.Equal(new[] { 0, 1, 2, 1, 3, 2 }, listener.m_dic["A"].m_ListIndex);
             Assert.Equal(new[] { 4, 5, 6 }, listener.m_dic["B"].m_ListIndex);
             Assert.Equal(7, listener.m_listPtTexCoords.Count);
+
+            var points = new List<float> { 5, 1, 7, 1, 2, 3 };
+            int index = 2;
+            Assert.True(listener.bIsContainPt(ref points, new float[] { 1, 2, 3 }, ref index));
+            Assert.Equal(1, index);
         }
 
         [Fact]

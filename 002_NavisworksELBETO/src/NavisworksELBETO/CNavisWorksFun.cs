@@ -85,15 +85,14 @@ namespace NavisworksELBETO
         }
 
         /// <summary>
-        /// Recursive walk that returns null for hidden items, items whose subtree keeps nothing,
-        /// and any item whose processing throws; the catch swallows all errors so one bad item
-        /// drops only its own branch.
+        /// Recursive walk that returns null for hidden items and items whose subtree keeps nothing.
+        /// An error while processing an item is not swallowed: it reaches the caller, so no branch
+        /// is lost silently while its children's data stay in the list.
         /// </summary>
         private static ElementsTree GetElesTree(Dictionary<string, string> dicLzCat, ModelItem modelItem, List<LzProperty> listPro
                                                                                   , ref List<ModelItemData> listElementData
                                                                                   , ref Dictionary<string, string> dicSysNameType)
         {
-            try
             {
                 if (null == modelItem ||
                     modelItem.IsHidden)
@@ -183,7 +182,6 @@ namespace NavisworksELBETO
                     return elementsTree;
                 }
             }
-            catch { }
 
             return null;
         }
@@ -241,20 +239,21 @@ namespace NavisworksELBETO
             Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentDocumentView.CopySettingsFromHost = true;
 
             Bitmap bitmap = Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentDocumentView.Thumbnail();
+
+            // The view is restored whether or not a picture came back.
+            Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentDocumentView.CopySettingsFromHost = false;
+            Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentDocumentView.ThumbnailLargestSize = 40;
+            Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentDocumentView.HostView = ActiveView;
+            Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentDocumentView.CopySettingsFromHost = true;
+
             if (null == bitmap)
             {
-                // On a null bitmap the view is left on the temporary host and size 512; the
-                // restore below is skipped.
                 return string.Empty;
             }
             // The PNG goes to a new temp file; the caller owns deleting it.
             string strPNGPath = Path.GetTempFileName();
             bitmap.Save(strPNGPath);
-
-            Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentDocumentView.CopySettingsFromHost = false;
-            Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentDocumentView.ThumbnailLargestSize = 40;
-            Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentDocumentView.HostView = ActiveView;
-            Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentDocumentView.CopySettingsFromHost = true;
+            bitmap.Dispose();
 
             return strPNGPath;
         }
@@ -709,9 +708,9 @@ namespace NavisworksELBETO
         }
 
         /// <summary>
-        /// First looks for a non-empty property with the given display name; the fallback uses the
-        /// "是否是实例" entry of listPro, so listPro must contain it or lzProperty is null and Where
-        /// throws.
+        /// First looks for a non-empty property with the given display name; the fallback finds the
+        /// property that listPro maps strText to, by its group and name. With no such entry the
+        /// result is null.
         /// </summary>
         public static DataProperty GetPropertyByText(string strText, PropertyCategoryCollection PropertyCategories, List<LzProperty> listPro)
         {
@@ -730,16 +729,16 @@ namespace NavisworksELBETO
                 }
             }
 
-            LzProperty lzProperty = listPro.FirstOrDefault(f => f.m_strText.Equals("是否是实例"));
+            LzProperty lzProperty = listPro.FirstOrDefault(f => f.m_strText.Equals(strText));
+            if (null == lzProperty)
+            {
+                return null;
+            }
+
             foreach (PropertyCategory propertyCategory in PropertyCategories.Where(f => f.Name == lzProperty.m_strGroup))
             {
                 DataProperty property = propertyCategory.Properties.FirstOrDefault(f => f.Name == lzProperty.m_strName);
                 if (null == property)
-                {
-                    continue;
-                }
-
-                if (!property.DisplayName.Equals(strText))
                 {
                     continue;
                 }

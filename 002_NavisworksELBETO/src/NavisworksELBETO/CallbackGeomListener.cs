@@ -95,20 +95,6 @@ namespace NavisworksELBETO
 
             int nSmallIndex = nDex;
 
-            foreach (float oneF in listPt)
-            {
-                if (bIsEqual(oneX, oneF) == true)
-                {
-                    // 记录并判断最小的下标
-                    if (nSmallIndex > (listPt.IndexOf(oneF) / 3))
-                    {
-                        nSmallIndex = listPt.IndexOf(oneF) / 3;
-
-                    }
-                }
-
-            }
-
             bool bIsFind = false;
             for (int i = 0; i < listPt.Count; i += 3)
             {
