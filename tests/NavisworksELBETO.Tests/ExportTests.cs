@@ -174,6 +174,38 @@ namespace NavisworksELBETO.Tests
             Assert.Equal(new[] { "0" }.Concat(ids), shown);
         }
 
+        [Fact]
+        public void ReadFileTakesTheCoordinatesFromBesideTheProjectFile()
+        {
+            string forge = Path.Combine(dir, "forge.txt");
+            File.WriteAllText(forge, string.Join("#", Enumerable.Range(0, 12).Select(i => "v" + i)));
+            File.WriteAllText(Path.Combine(dir, "all_data.txt"), "r,BIM后期坐标X,12.5\nr,BIM原先坐标Y,-3\n");
+            var data = new ExportSetData { strForgeData = forge };
+            CmdFile.ReadFile(ref data);
+            Assert.Equal(new[] { "v11", "v3", "12.5", "-3" }, new[] { data.strModelPath, data.strProjectName, data.strChangeAfterCoorX, data.strChangeBeforeCoorY });
+        }
+
+        abstract class PortalProbe : ExportSetForm
+        {
+            PortalProbe() : base(null) { }
+            public static bool Check(string url) => CheckPageUrl(url);
+        }
+
+        [Fact]
+        public void ThePortalProbeHandsItsConnectionBack()
+        {
+            var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            string url = $"http://127.0.0.1:{((System.Net.IPEndPoint)free.LocalEndpoint).Port}/";
+            free.Stop();
+            var portal = new System.Net.HttpListener();
+            portal.Prefixes.Add(url);
+            portal.Start();
+            new System.Threading.Thread(() => { try { while (true) portal.GetContext().Response.Close(); } catch (Exception) { } }) { IsBackground = true }.Start();
+            Assert.Equal(new[] { true, true, true }, Enumerable.Range(0, 3).Select(i => PortalProbe.Check(url + "test")));
+            portal.Stop();
+        }
+
         static IEnumerable<TreeNode> Flatten(TreeNode node) => new[] { node }.Concat(node.Nodes.Cast<TreeNode>().SelectMany(Flatten));
 
         [Fact]
@@ -185,7 +217,10 @@ namespace NavisworksELBETO.Tests
             Assert.Equal("导出几何", LZProgressBarForm.GetMessage());
             Assert.Equal("当前进度 40%", Find<Label>(Application.OpenForms.OfType<LZProgressBarForm>().Single(), "lbPro").Text);
             Assert.True(LZProgressBarForm.IsStartedN());
-            LZProgressBarForm.ShowProgress(100);
+            LZProgressBarForm.SetCountProgress(200);
+            LZProgressBarForm.ShowProgress(150);
+            Assert.Equal("当前进度 75%", Find<Label>(Application.OpenForms.OfType<LZProgressBarForm>().Single(), "lbPro").Text);
+            LZProgressBarForm.ShowProgress(200);
             LZProgressBarForm.Stop();
             Assert.Null(LZProgressBarForm.GetMessage());
             Assert.False(LZProgressBarForm.IsStartedN());

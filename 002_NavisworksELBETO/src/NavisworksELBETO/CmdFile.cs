@@ -120,8 +120,8 @@ namespace NavisworksELBETO
             exportSetData.strProjectBaseCoorY = vStrData[9];
 
 
-            // 读取反占用前、后项目坐标
-            string path_LZ = Path.Combine("../data/示例项目数据20200402_LZ_revit2019", "all_data.txt");
+            // 读取反占用前、后项目坐标 (all_data.txt beside the project's configuration file)
+            string path_LZ = Path.Combine(Path.GetDirectoryName(strForgeData), "all_data.txt");
             List<string> vStrData_LZ = GetStrReadFile(path_LZ);
             foreach (string strData in vStrData_LZ)
             {
@@ -168,6 +168,7 @@ namespace NavisworksELBETO
                     }
                 }  // 填充数组
             }
+            sr.Close();
             return vStrData;
         }
 

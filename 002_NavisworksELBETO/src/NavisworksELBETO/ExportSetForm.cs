@@ -37,13 +37,16 @@ namespace NavisworksELBETO
                 var request = (HttpWebRequest)WebRequest.Create(url);
                 request.Timeout = 10000;//设置请求的超时时间，单位为毫秒  
                 request.Method = "GET";
-                var response = (HttpWebResponse)request.GetResponse();
-                if (response == null) { return false; }
-                // Redirects count as reachable only when they are not followed automatically; by
-                // default HttpWebRequest follows them and reports the final status.
-                if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Found || response.StatusCode == HttpStatusCode.Moved)
+                // The response is disposed, so its connection is given back for the next probe.
+                using (var response = (HttpWebResponse)request.GetResponse())
                 {
-                    return true;
+                    if (response == null) { return false; }
+                    // Redirects count as reachable only when they are not followed automatically;
+                    // by default HttpWebRequest follows them and reports the final status.
+                    if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Found || response.StatusCode == HttpStatusCode.Moved)
+                    {
+                        return true;
+                    }
                 }
             }
             catch
@@ -102,7 +105,7 @@ namespace NavisworksELBETO
         /// </summary>
         private void SetPicture()
         {
-            using (FileStream fs = new FileStream(System.Windows.Forms.Application.StartupPath + @"\Resources\图片\4.JPG", FileMode.Open))
+            using (FileStream fs = new FileStream(System.Windows.Forms.Application.StartupPath + @"\Resources\图片\4.JPG", FileMode.Open, FileAccess.Read))
             {
                 m_ExportSetData.m_byExportView3DModel = new byte[fs.Length];
                 m_ExportSetData.m_bytesExportViewMore = new List<byte[]>();

@@ -52,7 +52,7 @@ namespace NavisworksELBETO
             if (dlg.ShowInTaskbar)
             {
                 m_instance = dlg;
-                m_instanceCaller = new System.Threading.Thread(new ThreadStart(delegate { m_instance.ShowDialog(); }));
+                m_instanceCaller = new System.Threading.Thread(new ThreadStart(delegate { dlg.ShowDialog(); }));
                 m_instanceCaller.Start();
                 // Start returns once the window shows (under Mono, Invoke marshals only from then
                 // on), so ShowMessage and ShowProgress reach it on its own thread.
@@ -101,32 +101,36 @@ namespace NavisworksELBETO
         }
 
         /// <summary>
-        /// Reaching 100 closes the window; the value must lie within the bar's range or assigning
-        /// it throws.
+        /// Reaching the bar's maximum (100 unless SetCountProgress changed it) closes the window;
+        /// the label shows the value as a percentage of it. The value must lie within the bar's
+        /// range or assigning it throws.
         /// </summary>
         private void DoInvokeSetProValue(int Pro)
         {
             progressBar.Value = Pro;
-            if (Pro >= 100)
+            if (Pro >= progressBar.Maximum)
             {
                 m_instance.Close();
             }
             else
             {
-                lbPro.Text = "当前进度 " + Pro + "%";
+                lbPro.Text = "当前进度 " + Pro * 100 / progressBar.Maximum + "%";
             }
         }
 
         /// <summary>
-        /// Sets the bar directly from the calling thread; values passed to ShowProgress must then
-        /// stay within 0..CountPro.
+        /// Sets the bar on the window's thread; values passed to ShowProgress must then stay within
+        /// 0..CountPro.
         /// </summary>
         public static void SetCountProgress(int CountPro)
         {
-            if (m_instance != null)
+            if (m_instance != null && m_instance.IsHandleCreated)
             {
-                m_instance.progressBar.Maximum = CountPro;
-                m_instance.progressBar.Step = 1;
+                m_instance.Invoke(new Action(delegate
+                {
+                    m_instance.progressBar.Maximum = CountPro;
+                    m_instance.progressBar.Step = 1;
+                }));
             }
         }
 
