@@ -78,9 +78,9 @@ namespace JALNENIA.BIM.RevitCommonLib
 
                     if (Directory.Exists(filePath))
                     {
-                        double totalRfaCount = Convert.ToDouble(sr.ReadLine());
-
-                        if (totalRfaCount == TotalRfaCount)
+                        // A count line that is no number (an older cache) makes the cache stale
+                        // instead of throwing with the file still open.
+                        if (double.TryParse(sr.ReadLine(), out double totalRfaCount) && totalRfaCount == TotalRfaCount)
                         {
                             sr.Close();
                             return;

@@ -70,6 +70,10 @@ namespace RevitCommonLib.Tests
             }
             var manager = new FolderManager(dir);
             manager.FillPath(false);
+            // An older cache, with no count line, is scanned again.
+            string cache = Path.GetDirectoryName(typeof(FolderManager).Assembly.Location) + "\\ControlMemory";
+            Directory.CreateDirectory(cache);
+            File.WriteAllLines(Path.Combine(cache, "Test.txt"), new[] { dir, Path.Combine(dir, "门", "M1.rfa") });
             manager.FillPath(true);
             var doors = new HashSet<RfaFolder> { new RfaFolder { Path = Path.Combine(dir, "门") } };
             Assert.Equal(3, FolderManager.GetCurrentRfaCount(new HashSet<string>(), doors, SearchMode.File));
