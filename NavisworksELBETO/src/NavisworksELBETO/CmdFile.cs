@@ -29,7 +29,7 @@ namespace NavisworksELBETO
             Document d = Autodesk.Navisworks.Api.Application.ActiveDocument;
             // Refreshes the title and file name in the shared settings before they are used for
             // parsing.
-            bool res = GetElementsTree(d, ref ExportSetData_Common.exportSetData);
+            GetDocumentInfo(d, ref ExportSetData_Common.exportSetData);
             List<ModelItemData> modelItemDataCachelist = new List<ModelItemData>();
             Dictionary<string, string> dicProperty = null;
             List<LzProperty> listPropery = null;
@@ -43,7 +43,7 @@ namespace NavisworksELBETO
 
             // 展示对象树
             TreeForm treeForm = new TreeForm(elementsTree);
-            bool result = (treeForm.ShowDialog() == DialogResult.OK);
+            treeForm.ShowDialog();
         }
 
         /// <summary>
@@ -55,26 +55,24 @@ namespace NavisworksELBETO
         {
             // Ticks are sampled here and after OutputData to time that step and write the elapsed
             // milliseconds to the console.
-            long str = DateTime.Now.Ticks;
+            long start = DateTime.Now.Ticks;
 
             Document d = Autodesk.Navisworks.Api.Application.ActiveDocument;
-            bool res = GetElementsTree(d, ref ExportSetData_Common.exportSetData);
+            bool res = GetDocumentInfo(d, ref ExportSetData_Common.exportSetData);
 
-            // GetElementsTree always returns true as written, so this early exit never happens.
+            // GetDocumentInfo always returns true as written, so this early exit never happens.
             if (res == false) return;
             // 导出填入的数据
             ExportSetData exportSetData = ExportSetData_Common.exportSetData;
             exportSetData.OutputData(d);
 
             long end = DateTime.Now.Ticks;
-            TimeSpan ts = new TimeSpan(end - str); //计算程序执行时间
+            TimeSpan ts = new TimeSpan(end - start); //计算程序执行时间
             Console.WriteLine(ts.TotalMilliseconds);
-
-            bool bIsWriteSuccess = false;
 
             // The write result is stored but does not change the flow; the settings dialog opens
             // either way.
-            bIsWriteSuccess = ModelJSONConvert.GetModelJSON(NavisworksELBETO.Properties.Task.Default.strAssetPath, NavisworksELBETO.Properties.Task.Default.strModeTransPath, d, exportSetData.strOutputPath);
+            bool bIsWriteSuccess = ModelJSONConvert.GetModelJSON(NavisworksELBETO.Properties.Task.Default.strAssetPath, NavisworksELBETO.Properties.Task.Default.strModeTransPath, d, exportSetData.strOutputPath);
 
             // 导出设置界面
             ExportSetForm exportSetForm = new ExportSetForm(exportSetData);
@@ -92,15 +90,12 @@ namespace NavisworksELBETO
 
         // 获取界面配置信息
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static bool GetElementsTree(Document doc, ref ExportSetData exportSetData)
+        public static bool GetDocumentInfo(Document doc, ref ExportSetData exportSetData)
         {
-            bool res = false;
             exportSetData.strNWCName = doc.Title;
             exportSetData.strNWDPath = doc.FileName;
-            res = true;
 
-            return res;
-
+            return true;
         }
 
         // 读取配置文件，获取项目名称等数据配置信息

@@ -26,25 +26,13 @@ namespace NavisworksELBETO
         }
 
         /// <summary>
-        /// Every command name is reported as enabled, whether or not it is the export button, so
-        /// both branches return the same state.
+        /// Every command name is reported as enabled, whether or not it is the export button.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public
         override CommandState CanExecuteCommand(string name)
         {
-            CommandState result;
-            string s = name;
-            bool flag = s == "ID_Button_LzExport";
-            if (flag)
-            {
-                result = new CommandState(true);
-            }
-            else
-            {
-                result = new CommandState(true);
-            }
-            return result;
+            return new CommandState(true);
         }
 
         /// <summary>
@@ -54,8 +42,7 @@ namespace NavisworksELBETO
         public
         override bool CanExecuteRibbonTab(string name)
         {
-            bool result = true;
-            return result;
+            return true;
         }
 
         /// <summary>
@@ -66,20 +53,12 @@ namespace NavisworksELBETO
         public
         override int ExecuteCommand(string name, params string[] parameters)
         {
-            string s = name;
-            bool flag = s == "ID_Button_LzExport";
-            int result;
-            if (flag)
+            if (name == "ID_Button_LzExport")
             {
                 // 运行轻量化导出
                 CmdFile.LzExportData();
-                result = 0;
             }
-            else
-            {
-                result = 0;
-            }
-            return result;
+            return 0;
         }
     }
 }
