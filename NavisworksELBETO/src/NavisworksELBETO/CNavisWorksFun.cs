@@ -31,7 +31,7 @@ namespace NavisworksELBETO
         {
             Dictionary<string, string> dicSysNameType = new Dictionary<string, string>();
 
-            ElementsTree elementsTreeRoot1 = new ElementsTree();
+            ElementsTree elementsTreeTop = new ElementsTree();
             int nI = 0;
             int nA = 0;
             listElementDataNew = new List<ModelItemData>();
@@ -45,7 +45,7 @@ namespace NavisworksELBETO
                 }
 
                 elementsTreeRoot.Xh = $"{++nI}";
-                elementsTreeRoot1.ChildrenElementsTree.Add(elementsTreeRoot);
+                elementsTreeTop.ChildrenElementsTree.Add(elementsTreeRoot);
 
                 List<ModelItem> listModelItem = new List<ModelItem>();
                 // GetGeoCid collects depth-first, children before the parent, so listModelItem[0]
@@ -78,10 +78,10 @@ namespace NavisworksELBETO
                     },
                 };
 
-                elementsTreeRoot1.ChildrenElementsTree.Add(elementsTree);
+                elementsTreeTop.ChildrenElementsTree.Add(elementsTree);
             }
 
-            return elementsTreeRoot1;
+            return elementsTreeTop;
         }
 
         /// <summary>
@@ -275,8 +275,8 @@ namespace NavisworksELBETO
 
         public static string GetPropertyByName(ModelItem modelItem, string categoryName, string propertyName, string strDefault)
         {
-            DataProperty test = modelItem.PropertyCategories.FindPropertyByName(categoryName, propertyName);
-            string strValue = test?.Value.ToString();
+            DataProperty property = modelItem.PropertyCategories.FindPropertyByName(categoryName, propertyName);
+            string strValue = property?.Value.ToString();
             if (string.IsNullOrEmpty(strValue))
             {
                 return strDefault;
@@ -287,8 +287,8 @@ namespace NavisworksELBETO
 
         public static string GetPropertyByDisplayName(ModelItem modelItem, string categoryDisplayName, string propertyDisplayName, string strDefault)
         {
-            DataProperty test = modelItem.PropertyCategories.FindPropertyByDisplayName(categoryDisplayName, propertyDisplayName);
-            string strValue = test?.Value.ToString();
+            DataProperty property = modelItem.PropertyCategories.FindPropertyByDisplayName(categoryDisplayName, propertyDisplayName);
+            string strValue = property?.Value.ToString();
             if (string.IsNullOrEmpty(strValue))
             {
                 return strDefault;
@@ -361,14 +361,14 @@ namespace NavisworksELBETO
             {
                 case VariantDataType.DateTime:
                     {
-                        DateTime dTest = itemValue.ToDateTime();
-                        strRet = dTest.GetDateTimeFormats('f')[0];
+                        DateTime dateTime = itemValue.ToDateTime();
+                        strRet = dateTime.GetDateTimeFormats('f')[0];
                     }
                     break;
                 case VariantDataType.Double:
                     {
-                        double dTest = itemValue.ToDouble();
-                        strRet = dTest.ToString("f2");
+                        double dValue = itemValue.ToDouble();
+                        strRet = dValue.ToString("f2");
                     }
                     break;
                 case VariantDataType.IdentifierString:
@@ -376,14 +376,14 @@ namespace NavisworksELBETO
                     break;
                 case VariantDataType.Int32:
                     {
-                        int iTest = itemValue.ToInt32();
-                        strRet = iTest.ToString();
+                        int nValue = itemValue.ToInt32();
+                        strRet = nValue.ToString();
                     }
                     break;
                 case VariantDataType.Boolean:
                     {
-                        bool iTest = itemValue.ToBoolean();
-                        if (iTest)
+                        bool bValue = itemValue.ToBoolean();
+                        if (bValue)
                             strRet = "是";
                         else
                             strRet = "否";
@@ -523,7 +523,7 @@ namespace NavisworksELBETO
                 if (string.IsNullOrEmpty(GetPropertyByText("是否是实例", modelItem.PropertyCategories, listPro, "0")))
                 {
                     // 几何图形
-                    return modelItem.HasGeometry ? true : false;
+                    return modelItem.HasGeometry;
                 }
             }
 
@@ -862,8 +862,8 @@ namespace NavisworksELBETO
         {
             // Build is days since 2000-01-01 and Revision is seconds/2, the default auto-version
             // scheme; "yyMMdd" minus its first digit, e.g. 230415 -> "30415".
-            string strVer = "1.0.0." + new DateTime(2000, 1, 1).Date.AddDays((double)(Assembly.GetExecutingAssembly().GetName().Version.Build))
-                                                                     .AddSeconds((double)(Assembly.GetExecutingAssembly().GetName().Version.Revision * 2))
+            string strVer = "1.0.0." + new DateTime(2000, 1, 1).Date.AddDays(Assembly.GetExecutingAssembly().GetName().Version.Build)
+                                                                     .AddSeconds(Assembly.GetExecutingAssembly().GetName().Version.Revision * 2)
                                                                      .ToString("yyMMdd")
                                                                      .Substring(1);
 
@@ -873,12 +873,12 @@ namespace NavisworksELBETO
         public static string GetDebugRootPath()
         {
             string AssemblyPath = Assembly.GetExecutingAssembly().Location;
-            string strT1 = Path.GetDirectoryName(AssemblyPath);
+            string strAssemblyFolder = Path.GetDirectoryName(AssemblyPath);
             // Substring(3) drops the drive prefix such as "C:\"; the path needs at least three
             // characters.
-            string strC = @"LBPlugins\" + strT1.Substring(3);
+            string strPluginPath = @"LBPlugins\" + strAssemblyFolder.Substring(3);
 
-            return @"C:\Program Files\Autodesk\Navisworks Manage 2022\Nwd\" + strC;
+            return @"C:\Program Files\Autodesk\Navisworks Manage 2022\Nwd\" + strPluginPath;
         }
     }
 }

@@ -71,8 +71,8 @@ namespace NavisworksELBETO
         private bool bIsEqual(float fData1, float fData2)
         {
             // 标准转换类型
-            fData1 = (float)((int)(fData1 * 1000)) / 1000.0f;
-            fData2 = (float)((int)(fData2 * 1000)) / 1000.0f;
+            fData1 = (int)(fData1 * 1000) / 1000.0f;
+            fData2 = (int)(fData2 * 1000) / 1000.0f;
             
 
             if (fData1 == fData2)
@@ -100,10 +100,10 @@ namespace NavisworksELBETO
             {
                 if (bIsEqual(oneX, listPt[i]) == true && bIsEqual(oneY, listPt[i + 1]) == true && bIsEqual(oneZ, listPt[i + 2]) == true)
                 {
-                    int nTempaIndex = i / 3;
-                    if (nSmallIndex > nTempaIndex)
+                    int nIndex = i / 3;
+                    if (nSmallIndex > nIndex)
                     {
-                        nSmallIndex = nTempaIndex;
+                        nSmallIndex = nIndex;
 
                     }
 
@@ -131,21 +131,21 @@ namespace NavisworksELBETO
         {
             Array arrayPt = (System.Array)v1.coord;
             XYZ pt1 = new XYZ(
-                   Math.Round((double)(float)arrayPt.GetValue(0), 3),
-                   Math.Round((double)(float)arrayPt.GetValue(1), 3),
-                   Math.Round((double)(float)arrayPt.GetValue(2), 3));
+                   Math.Round((float)arrayPt.GetValue(0), 3),
+                   Math.Round((float)arrayPt.GetValue(1), 3),
+                   Math.Round((float)arrayPt.GetValue(2), 3));
 
             arrayPt = (System.Array)v2.coord;
             XYZ pt2 = new XYZ(
-                   Math.Round((double)(float)arrayPt.GetValue(0), 3),
-                   Math.Round((double)(float)arrayPt.GetValue(1), 3),
-                   Math.Round((double)(float)arrayPt.GetValue(2), 3));
+                   Math.Round((float)arrayPt.GetValue(0), 3),
+                   Math.Round((float)arrayPt.GetValue(1), 3),
+                   Math.Round((float)arrayPt.GetValue(2), 3));
 
             arrayPt = (System.Array)v3.coord;
             XYZ pt3 = new XYZ(
-                  Math.Round((double)(float)arrayPt.GetValue(0), 3),
-                  Math.Round((double)(float)arrayPt.GetValue(1), 3),
-                  Math.Round((double)(float)arrayPt.GetValue(2), 3));
+                  Math.Round((float)arrayPt.GetValue(0), 3),
+                  Math.Round((float)arrayPt.GetValue(1), 3),
+                  Math.Round((float)arrayPt.GetValue(2), 3));
 
             // 跳过相同片面
             if (pt1.X == pt2.X && pt1.Y == pt2.Y && pt1.Z == pt2.Z ||
@@ -169,11 +169,11 @@ namespace NavisworksELBETO
 
 
             bool bIsNaN = false;
-            if (float.IsNaN((float)uv1.X) || float.IsNaN((float)uv1.Y))
+            if (float.IsNaN(uv1.X) || float.IsNaN(uv1.Y))
                 bIsNaN = true;
-            if (float.IsNaN((float)uv2.X) || float.IsNaN((float)uv2.Y))
+            if (float.IsNaN(uv2.X) || float.IsNaN(uv2.Y))
                 bIsNaN = true;
-            if (float.IsNaN((float)uv3.X) || float.IsNaN((float)uv3.Y))
+            if (float.IsNaN(uv3.X) || float.IsNaN(uv3.Y))
                 bIsNaN = true;
 
             
@@ -230,7 +230,7 @@ namespace NavisworksELBETO
             {
                 u_value = (float)tex_coord.GetValue(0);
                 v_value = (float)tex_coord.GetValue(1);
-                xyz = new XYZ((double)u_value, (double)v_value, 0.0);
+                xyz = new XYZ(u_value, v_value, 0.0);
             }
 
             else
