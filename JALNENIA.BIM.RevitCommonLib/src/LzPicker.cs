@@ -69,7 +69,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// <returns>The picked element in the UI.</returns>
         public Element PickElement(LzSelectionPass pass, string tips)
         {
-            return ee(this.m_selection.PickObject(ObjectType.Element, pass, Tips(tips)));
+            return ToElement(this.m_selection.PickObject(ObjectType.Element, pass, Tips(tips)));
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             Reference refer = this.m_selection.PickObject(ObjectType.Element, pass, Tips(tips));
             // GlobalPoint is the model-space point where the element was clicked.
             point = refer.GlobalPoint;
-            return ee(refer);
+            return ToElement(refer);
         }
 
         /// <summary>
@@ -98,8 +98,8 @@ namespace JALNENIA.BIM.RevitCommonLib
         public T PickElement<T>(string tips) where T : Element
         {
             Reference refer = this.m_selection.PickObject(ObjectType.Element, new LzClassPass(typeof (T)), tips);
-            // ef already applies the cast to T; the second as only changes the static type.
-            return ef<T>(refer) as T;
+            // ToElement<T> already applies the cast to T; the second as only changes the static type.
+            return ToElement<T>(refer) as T;
         }
 
         /// <summary>
@@ -142,8 +142,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                                                                  ObjectSnapTypes.Perpendicular | ObjectSnapTypes.Tangents |
                                                                  ObjectSnapTypes.Quadrants)
         {
-            XYZ selPt = this.m_selection.PickPoint(snap, Tips(tips));
-            return selPt;
+            return this.m_selection.PickPoint(snap, Tips(tips));
         }
 
         /// <summary>
@@ -162,7 +161,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             // The transaction lives only for the pick and is always rolled back, so nothing done
             // during it is kept. LzPickPoint swallows every exception, so RollBack is reached
             // whenever Start returns.
-            TransactionStatus status = transaction.Start();
+            transaction.Start();
             XYZ selPt = null;
             if (!LzPickPoint(this.m_uidoc, null, tips, out selPt, snap)) selPt = null;
             transaction.RollBack();
@@ -208,7 +207,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         public XYZ PickPointOnElement(LzSelectionPass pass, string tips, out Element element)
         {
             Reference refer = this.m_selection.PickObject(ObjectType.Element, pass, Tips(tips));
-            element = ee(refer);
+            element = ToElement(refer);
             return refer.GlobalPoint;
         }
 
@@ -335,9 +334,8 @@ namespace JALNENIA.BIM.RevitCommonLib
             // Only elements of exact type TElement can be picked. A geometry object of another
             // kind returns null, for example an edge curve when TGeometry is Face.
             Reference pickedObj = this.m_selection.PickObject(ObjectType.Subelement, elePass, Tips(tips));
-            Element tmp = this.m_doc.GetElement(pickedObj);
+            element = this.m_doc.GetElement(pickedObj) as TElement;
             GeometryObject geo = this.m_doc.GetElement(pickedObj).GetGeometryObjectFromReference(pickedObj);
-            element = tmp as TElement;
             return geo as TGeometry;
         }
 
@@ -349,13 +347,13 @@ namespace JALNENIA.BIM.RevitCommonLib
             return string.IsNullOrEmpty(tips) ? "请拾取对象" : tips;
         }
 
-        private Element ee(Reference r)
+        private Element ToElement(Reference r)
         {
             // A null reference maps to null instead of a lookup.
             return r == null ? null : this.m_doc.GetElement(r);
         }
 
-        private Element ef<T>(Reference r) where T : Element
+        private Element ToElement<T>(Reference r) where T : Element
         {
             return r == null ? null : this.m_doc.GetElement(r) as T;
         }

@@ -243,12 +243,8 @@ namespace JALNENIA.BIM.RevitCommonLib
             // lookup is deferred until enumeration. A cancelled pick throws before Update is
             // reached.
             IEnumerable<T> elements = this.m_picker.RectElements<T>(tips);
-            ControlValidator validator = this.m_validator;
             // A null validator is allowed and only skips the update.
-            if (validator != null)
-            {
-                validator.Update();
-            }
+            this.m_validator?.Update();
             return elements;
         }
 
@@ -263,11 +259,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         {
             // Same ordering: the pick finishes, then Update runs, then the caller enumerates.
             IEnumerable<Element> elements = this.m_picker.RectElements(pass, tips);
-            ControlValidator validator = this.m_validator;
-            if (validator != null)
-            {
-                validator.Update();
-            }
+            this.m_validator?.Update();
             return elements;
         }
 
@@ -281,11 +273,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         public Element PickElement(LzSelectionPass pass, string tips)
         {
             Element element = this.m_picker.PickElement(pass, tips);
-            ControlValidator validator = this.m_validator;
-            if (validator != null)
-            {
-                validator.Update();
-            }
+            this.m_validator?.Update();
             return element;
         }
 
@@ -315,11 +303,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         public T PickElement<T>(string tips) where T : Element
         {
             T t = this.m_picker.PickElement<T>(tips);
-            ControlValidator validator = this.m_validator;
-            if (validator != null)
-            {
-                validator.Update();
-            }
+            this.m_validator?.Update();
             return t;
         }
 
@@ -334,11 +318,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         public IEnumerable<Element> PickElements(LzSelectionPass pass, string tips)
         {
             IEnumerable<Element> elements = this.m_picker.PickElements(pass, tips);
-            ControlValidator validator = this.m_validator;
-            if (validator != null)
-            {
-                validator.Update();
-            }
+            this.m_validator?.Update();
             return elements;
         }
 
@@ -354,11 +334,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         {
             // Update fires before any cast to T runs, because the inner query is deferred.
             IEnumerable<T> elements = this.m_picker.PickElements<T>(tips);
-            ControlValidator validator = this.m_validator;
-            if (validator != null)
-            {
-                validator.Update();
-            }
+            this.m_validator?.Update();
             return elements;
         }
 
@@ -377,11 +353,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         {
             // Update follows a completed pick and is skipped when the pick throws.
             XYZ point = this.m_picker.PickPoint(tips, snap);
-            ControlValidator validator = this.m_validator;
-            if (validator != null)
-            {
-                validator.Update();
-            }
+            this.m_validator?.Update();
             return point;
         }
 
@@ -399,8 +371,8 @@ namespace JALNENIA.BIM.RevitCommonLib
                                    ObjectSnapTypes.Centers | ObjectSnapTypes.Perpendicular |
                                    ObjectSnapTypes.Tangents | ObjectSnapTypes.Quadrants)
         {
-            // Forwards without a validator update. A cancelled pick returns XYZ.Zero here instead
-            // of throwing.
+            // Forwards without a validator update. A cancelled pick returns null here instead of
+            // throwing.
             return this.m_picker.PickPointUnderTransaction(trans, tips, snap);
         }
 
@@ -432,11 +404,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         {
             // The validator updates only after a successful pick; a cancel throws past it.
             XYZ point = this.m_picker.PickPointOnElement(pass, tips, out element);
-            ControlValidator validator = this.m_validator;
-            if (validator != null)
-            {
-                validator.Update();
-            }
+            this.m_validator?.Update();
             return point;
         }
 
