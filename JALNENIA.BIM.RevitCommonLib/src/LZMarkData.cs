@@ -11,7 +11,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// <summary>
         /// Levels closer together than this (ft, 300 mm) are taken as one floor with its slab.
         /// </summary>
-        public static double Thickness = 300 / 304.8;
+        public static double Thickness = 300 / RevitCommonMethod.INCHRATIORMM;
 
         public bool DataFromFace { get; private set; }
 

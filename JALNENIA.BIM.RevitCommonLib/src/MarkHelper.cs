@@ -276,17 +276,17 @@ namespace JALNENIA.BIM.RevitCommonLib
             // grid length, longer grids must be more exactly parallel.
             List<Grid> grids = doc.GetGridCollector().ToElements().Cast<Grid>().Where(g =>
             {
-                Curve curveC = ((Curve)g.Curve).CreateTransformed(tranLink == null ? Transform.Identity : tranLink);
+                Curve curveC = g.Curve.CreateTransformed(tranLink == null ? Transform.Identity : tranLink);
                 return curveC is Line && line.Direction.IsAlmostEqualTo(((Line)curveC).Direction) 
-                && GetCurveIntersections(line, curveC).Any() && doc.ActiveView.ViewDirection.CrossProduct(curveC.GetEndPoint(0).Subtract(curveC.GetEndPoint(1))).GetLength() < 1/304.8;
+                && GetCurveIntersections(line, curveC).Any() && doc.ActiveView.ViewDirection.CrossProduct(curveC.GetEndPoint(0).Subtract(curveC.GetEndPoint(1))).GetLength() < 1 / RevitCommonMethod.INCHRATIORMM;
             }).ToList();
             // Sort keys use the untransformed grid curves, so line is moved back into the link's
             // coordinates first. The reference point is 3000 ft behind line's origin, so grids are
             // sorted ascending by the distance of their start point from that point.
-            Line line1 = line.CreateTransformed(tranLink != null ? tranLink.Inverse : Transform.Identity) as Line;
+            Line lineInLink = line.CreateTransformed(tranLink != null ? tranLink.Inverse : Transform.Identity) as Line;
             // If the transformed curve is not a Line, the grids come back unsorted.
-            if (line1 == null) return grids;
-            XYZ tranLocationP = line1.Origin.Subtract(line1.Direction.Normalize().Multiply(3000));
+            if (lineInLink == null) return grids;
+            XYZ tranLocationP = lineInLink.Origin.Subtract(lineInLink.Direction.Normalize().Multiply(3000));
 
             grids.Sort((g1, g2) =>
             {
@@ -304,7 +304,7 @@ namespace JALNENIA.BIM.RevitCommonLib
         public static List<Grid> GetParallelGridsWithLine(this Line line, Document doc)
         {
             //获取当前专业中的轴网，并把与墙体方向平行的作为参考的轴网
-           List<Grid> gridss = doc.GetGridCollector().ToElements().Cast<Grid>().Where(g =>
+           List<Grid> grids = doc.GetGridCollector().ToElements().Cast<Grid>().Where(g =>
                                                                            line.Direction.IsParalleTo(
                                                                                g.Curve.GetEndPoint(1)
                                                                                    .Subtract(g.Curve.GetEndPoint(0)))).ToList();
@@ -314,14 +314,14 @@ namespace JALNENIA.BIM.RevitCommonLib
             XYZ besidepoint = new XYZ(line.GetEndPoint(0).X + line.Direction.X * 10000, line.GetEndPoint(0).Y + line.Direction.Y * 10000, line.GetEndPoint(0).Z + line.Direction.Z * 10000);
             // Ascending distance, so the grid whose start point is nearest the far reference point
             // comes first.
-            gridss.Sort((g1, g2) =>
+            grids.Sort((g1, g2) =>
             {
                 XYZ startPt = g1.Curve.GetEndPoint(0);
                 XYZ startPtTemp = g2.Curve.GetEndPoint(0);
                 return startPt.DistanceTo(besidepoint)
                     .CompareTo(startPtTemp.DistanceTo(besidepoint));
             });
-            return gridss;
+            return grids;
         }
 
         //获取所有与这条线相交的曲线的交点
@@ -347,7 +347,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             // This is the normal of the plane spanned by both directions. Parallel directions give
             // a zero cross product, so the first direction flattened to XY is used instead.
             XYZ result = line.Direction.CrossProduct(lineN.Direction).Normalize();
-            if (result.IsAlmostEqualTo(new XYZ(0, 0, 0)))
+            if (result.IsAlmostEqualTo(XYZ.Zero))
             {
                 result =
                     new XYZ(line.Direction.X, line.Direction.Y, 0).CrossProduct(lineN.Direction).Normalize();
@@ -434,8 +434,8 @@ namespace JALNENIA.BIM.RevitCommonLib
             // The midpoint is taken at normalized parameter 0.5. Both bounds are strict, so an
             // edge exactly at a level's elevation is excluded.
             XYZ point = edge.AsCurveFollowingFace(0).Evaluate(0.5, true);
-            double y = point.Z;
-            return y > baseValue && y < topValue;
+            double z = point.Z;
+            return z > baseValue && z < topValue;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -445,8 +445,8 @@ namespace JALNENIA.BIM.RevitCommonLib
             // A face is rejected as soon as any edge midpoint of its first loop lies more than
             // 0.020 ft beyond the face origin in X. It is also rejected when that midpoint is at
             // or beyond 0.01 ft past topLine's origin in Y.
-            XYZ pointt = topLine.Origin;
-            double headx = pointt.X, heady = pointt.Y;
+            XYZ topOrigin = topLine.Origin;
+            double headx = topOrigin.X, heady = topOrigin.Y;
             XYZ plFace = planarFace.Origin;
             for (int i = 0; i < planarFace.GetBoundary().Size; i++)
             {
@@ -470,8 +470,8 @@ namespace JALNENIA.BIM.RevitCommonLib
                 }
             }
             // The range is half-open: above baseValue, and at or below topValue.
-            double y = planarFace.Origin.Z;
-            return y > baseValue && y <= topValue;
+            double z = planarFace.Origin.Z;
+            return z > baseValue && z <= topValue;
         }
 
         #region 开发不充分的代码
@@ -569,7 +569,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             // ±Z, so points on a grid's line are dropped. Grids and those first edges must be
             // lines for the as-casts. One entry is produced per matching face and grid pair.
             List<LZMarkData> datas =
-                (from face in faces let point = (face.EdgeLoops.get_Item(0).get_Item(0).AsCurve() as Line).Origin from grid in grids let result = (grid.Curve as Line).Direction.CrossProduct(point.Subtract(grid.Curve.GetEndPoint(0))).Normalize().Negate() where result.IsAlmostEqualTo(new XYZ(-0, -0, -1)) || result.IsAlmostEqualTo(new XYZ(-0, -0, 1)) select new LZMarkData(grid, face)).ToList();
+                (from face in faces let point = (face.EdgeLoops.get_Item(0).get_Item(0).AsCurve() as Line).Origin from grid in grids let result = (grid.Curve as Line).Direction.CrossProduct(point.Subtract(grid.Curve.GetEndPoint(0))).Normalize().Negate() where result.IsAlmostEqualTo(XYZ.BasisZ.Negate()) || result.IsAlmostEqualTo(XYZ.BasisZ) select new LZMarkData(grid, face)).ToList();
             return datas;
         }
 
@@ -729,7 +729,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                  let point = (face.EdgeLoops.get_Item(0).get_Item(0).AsCurve() as Line).Origin
                  from grid in grids
                  let result = (grid.Curve as Line).Direction.CrossProduct(point.Subtract(grid.Curve.GetEndPoint(0))).Normalize().Negate()
-                 where result.IsAlmostEqualTo(new XYZ(-0, -0, -1)) || result.IsAlmostEqualTo(new XYZ(-0, -0, 1))
+                 where result.IsAlmostEqualTo(XYZ.BasisZ.Negate()) || result.IsAlmostEqualTo(XYZ.BasisZ)
                  select new LZMarkData(grid, face)).ToList();
             // Returns null rather than an empty array when nothing matches, so callers must check
             // for null. The references keep query order (faces outer, grids inner) and are not
@@ -755,7 +755,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             // edges can therefore appear in one result but not the other.
             List<LZMarkData> datas =
                 (from edge in edges
-                 let curve = edge.AsCurveInView(5)
+                 let curve = edge.AsCurveInView(RevitCommonMethod.ACCURACYPLACE)
                  where curve is Line
                  let line = curve as Line
                  let dir = isHorizontal ? line.Direction.CrossProduct(XYZ.BasisZ).Normalize() : XYZ.BasisZ
@@ -790,7 +790,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             ReferenceArray refArray = new ReferenceArray();
             List<LZMarkData> datas =
                 (from edge in edges
-                 let curve = edge.AsCurveInView(5)
+                 let curve = edge.AsCurveInView(RevitCommonMethod.ACCURACYPLACE)
                  where curve is Line
                  let line = curve as Line
                  let dir = isHorizontal ? line.Direction.CrossProduct(XYZ.BasisZ).Normalize() : XYZ.BasisZ

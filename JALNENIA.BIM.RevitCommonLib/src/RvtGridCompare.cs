@@ -12,30 +12,30 @@ namespace JALNENIA.BIM.RevitCommonLib
 	{
 		public int Compare(Grid x, Grid y)
 		{
-			var curve1 = x.GetCurvesInView(DatumExtentType.Model, null);
+			var curves1 = x.GetCurvesInView(DatumExtentType.Model, null);
 
-			if (curve1 == null || curve1.Count == 0)
+			if (curves1 == null || curves1.Count == 0)
 				return 0;
 
-			var grid1 = Compare(curve1[0].GetEndPoint(0), curve1[0].GetEndPoint(1));
+			var left1 = LeftEndIfHorizontal(curves1[0].GetEndPoint(0), curves1[0].GetEndPoint(1));
 
-			if (grid1 == null)
+			if (left1 == null)
 				return 0;
 
 
-			var curve2 = y.GetCurvesInView(DatumExtentType.Model, null);
-			if (curve2 == null || curve2.Count == 0)
+			var curves2 = y.GetCurvesInView(DatumExtentType.Model, null);
+			if (curves2 == null || curves2.Count == 0)
 				return 0;
 
-			var grid2 = Compare(curve2[0].GetEndPoint(0), curve2[0].GetEndPoint(1));
+			var left2 = LeftEndIfHorizontal(curves2[0].GetEndPoint(0), curves2[0].GetEndPoint(1));
 
-			if (grid2 == null)
+			if (left2 == null)
 				return 0;
 
-			return grid1.X.CompareTo(grid2.X);
+			return left1.X.CompareTo(left2.X);
 		}
 
-		private XYZ Compare(XYZ x1, XYZ x2)
+		private XYZ LeftEndIfHorizontal(XYZ x1, XYZ x2)
 		{
 			// Exact comparison of Y, with no tolerance.
 			if (x1.Y == x2.Y)

@@ -298,13 +298,13 @@ namespace JALNENIA.BIM.RevitCommonLib
 			// BasisZ is X cross Y, giving a right-handed frame whose origin is the plane origin.
 			var zvec = xvec.CrossProduct(yvec);
 
-			var m_tranform = Autodesk.Revit.DB.Transform.Identity;
-			m_tranform.Origin = origin;
-			m_tranform.BasisX = xvec;
-			m_tranform.BasisY = yvec;
-			m_tranform.BasisZ = zvec;
+			var transform = Autodesk.Revit.DB.Transform.Identity;
+			transform.Origin = origin;
+			transform.BasisX = xvec;
+			transform.BasisY = yvec;
+			transform.BasisZ = zvec;
 
-			return m_tranform;
+			return transform;
 		}
 
 		/// <summary>
