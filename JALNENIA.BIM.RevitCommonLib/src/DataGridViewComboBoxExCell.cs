@@ -51,7 +51,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 									{
 										Text = i.Name.Replace(familyTypeName, ""),
                                         DisplayText = i.Name.Replace(familyTypeName, ""),
-										GroupIndex = (int)i.Category.Id.IntegerValue,
+										GroupIndex = i.Category.Id.IntegerValue,
 										Tag = i,
 										ForeColor = Color.Red
 									};
@@ -70,7 +70,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 										Text = i.Name.Replace(familyTypeName, ""),
                                         DisplayText = i.Name.Replace(familyTypeName, ""),
 										ForeColor = Color.Black,
-										GroupIndex = (int)i.Category.Id.IntegerValue,
+										GroupIndex = i.Category.Id.IntegerValue,
 										Tag = i
 									};
 									comboBox.Items.Add(comboBoxItem);
@@ -88,7 +88,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 								{
 									Text = currentFamilies[0].Name.Replace(familyTypeName, ""),
                                     DisplayText = currentFamilies[0].Name.Replace(familyTypeName, ""),
-									GroupIndex = (int)currentFamilies[0].Category.Id.IntegerValue,
+									GroupIndex = currentFamilies[0].Category.Id.IntegerValue,
 									ForeColor = Color.Red,
 									Tag = currentFamilies[0]
 								};
@@ -109,7 +109,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 									Text = currentFamilies[0].Name.Replace(familyTypeName, ""),
                                     DisplayText = currentFamilies[0].Name.Replace(familyTypeName, ""),
 									ForeColor = Color.Black,
-									GroupIndex = (int)currentFamilies[0].Category.Id.IntegerValue,
+									GroupIndex = currentFamilies[0].Category.Id.IntegerValue,
 									Tag = currentFamilies[0]
 								};
 								comboBox.Items.Add(comboBoxItem);
@@ -146,7 +146,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 						{
 							if (((GroupComboBoxItem)i).Text.Contains (familyTypeName))
 							{
-								comboBox.Text = (String)((GroupComboBoxItem)i).Text;
+								comboBox.Text = ((GroupComboBoxItem)i).Text;
 							}
 						}
 						var comboBoxItem = new GroupComboBoxItem()

@@ -191,10 +191,9 @@ namespace JALNENIA.BIM.RevitCommonLib
         /// </summary>
         protected override void OnDropDown(EventArgs e)
         {
-            var items = Items;
             var maxwidth = 0;
             using (Graphics graphics = base.CreateGraphics())
-            foreach (object o in items)
+            foreach (object o in Items)
             {
                 maxwidth = Math.Max(maxwidth, graphics.MeasureString(((GroupComboBoxItem)o).DisplayText, Font).ToSize().Width);
             }
@@ -228,7 +227,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                             dsource.Add((GroupComboBox)row.Cells[2].Value);
                         }
 
-                        var index = dsource.ToList().IndexOf(this);
+                        var index = dsource.IndexOf(this);
                         try
                         {
                             var currentItem = ((GroupComboBoxItem)(dsource[index + 1]).Items[0]);
@@ -333,7 +332,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                                 Text = i.Name,
                                 DisplayText=i.Name,
                                 ForeColor = Color.Black,
-                                GroupIndex = (int)i.Category.Id.IntegerValue,
+                                GroupIndex = i.Category.Id.IntegerValue,
                                 Tag = new FittingFamily(i)
                             };
                             Items.Add(comboBoxItem);
@@ -349,9 +348,9 @@ namespace JALNENIA.BIM.RevitCommonLib
                             };
                             // Generic models stay red unless at least one of their types is
                             // active, whatever its name.
-                            foreach (ElementId types in i.GetFamilySymbolIds())
+                            foreach (ElementId symbolId in i.GetFamilySymbolIds())
                             {
-                                if (((FamilySymbol)i.Document.GetElement(types)).IsActive)
+                                if (((FamilySymbol)i.Document.GetElement(symbolId)).IsActive)
                                 {
                                     comboBoxItem1.ForeColor = Color.Black;
                                 }

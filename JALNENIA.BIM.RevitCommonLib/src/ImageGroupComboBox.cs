@@ -81,10 +81,9 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         protected override void OnDropDown(EventArgs e)
         {
-            var items = Items;
             var maxwidth = 0;
             using (Graphics graphics = base.CreateGraphics())
-            foreach (object o in items)
+            foreach (object o in Items)
             {
                 maxwidth = Math.Max(maxwidth, graphics.MeasureString(((ImageGroupComboBoxItem)o).Text, Font).ToSize().Width);
             }

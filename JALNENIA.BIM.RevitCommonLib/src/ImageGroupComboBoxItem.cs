@@ -11,7 +11,7 @@ namespace JALNENIA.BIM.RevitCommonLib
     public class ImageGroupComboBoxItem
     {
         private Color forecolor = Color.Transparent;
-        private bool mark = false;
+        private bool bold = false;
         private int imageindex = -1;
         private object tag;
         private string text;
@@ -44,8 +44,8 @@ namespace JALNENIA.BIM.RevitCommonLib
 
         public bool Bold
         {
-            get { return mark; }
-            set { mark = value; }
+            get { return bold; }
+            set { bold = value; }
         }
 
         public object Tag
@@ -58,7 +58,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             get { return text; }
             // UpText takes the first Text assigned while it is empty. Later Text changes leave
             // UpText unchanged.
-            set { if (string.IsNullOrEmpty(uptext) == true) { uptext = value; } text = value; }
+            set { if (string.IsNullOrEmpty(uptext)) { uptext = value; } text = value; }
         }
 
         public string UpText

@@ -242,9 +242,9 @@ namespace JALNENIA.BIM.RevitCommonLib
                             select f;
                 if (this.m_rules == null)
                 {
-                    ImageGroupComboBoxItem[] array = types.Select(f => (ImageGroupComboBoxItem)f).ToArray();
-                    this.m_itemCount = array.Length;
-                    imageGroupComboBox1.Items.AddRange(array);
+                    ImageGroupComboBoxItem[] itemArray = types.Select(f => (ImageGroupComboBoxItem)f).ToArray();
+                    this.m_itemCount = itemArray.Length;
+                    imageGroupComboBox1.Items.AddRange(itemArray);
                 }
                 else
                 {

@@ -23,22 +23,22 @@ namespace JALNENIA.BIM.RevitCommonLib
         private void IntialLzDataGridView()
         {
             strip = new ContextMenuStrip();
-            ToolStripButton butt1 = new ToolStripButton("Add");
-            ToolStripButton butt2 = new ToolStripButton("Cut");
-            ToolStripButton butt3 = new ToolStripButton("Copy");
-            ToolStripButton butt4 = new ToolStripButton("Stick");
-            ToolStripButton butt5 = new ToolStripButton("Delete");
-            butt1.Click += new EventHandler(LzDataGridView_AddClick);
-            butt2.Click += new EventHandler(LzDataGridView_CutClick);
-            butt3.Click += new EventHandler(LzDataGridView_CopyClick);
-            butt4.Click += new EventHandler(LzDataGridView_StickClick);
-            butt5.Click += new EventHandler(LzDataGridView_DeleteClick);
+            ToolStripButton addButton = new ToolStripButton("Add");
+            ToolStripButton cutButton = new ToolStripButton("Cut");
+            ToolStripButton copyButton = new ToolStripButton("Copy");
+            ToolStripButton stickButton = new ToolStripButton("Stick");
+            ToolStripButton deleteButton = new ToolStripButton("Delete");
+            addButton.Click += new EventHandler(LzDataGridView_AddClick);
+            cutButton.Click += new EventHandler(LzDataGridView_CutClick);
+            copyButton.Click += new EventHandler(LzDataGridView_CopyClick);
+            stickButton.Click += new EventHandler(LzDataGridView_StickClick);
+            deleteButton.Click += new EventHandler(LzDataGridView_DeleteClick);
 
-            this.strip.Items.Add(butt1);
-            this.strip.Items.Add(butt2);
-            this.strip.Items.Add(butt3);
-            this.strip.Items.Add(butt4);
-            this.strip.Items.Add(butt5);
+            this.strip.Items.Add(addButton);
+            this.strip.Items.Add(cutButton);
+            this.strip.Items.Add(copyButton);
+            this.strip.Items.Add(stickButton);
+            this.strip.Items.Add(deleteButton);
             // The menu is shown from MouseUp rather than through the ContextMenuStrip property, so
             // the right-click check below decides when it appears.
             this.MouseUp += new MouseEventHandler(LzDataGridView_MouseUp);

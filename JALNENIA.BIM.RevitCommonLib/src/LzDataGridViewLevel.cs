@@ -15,22 +15,22 @@ namespace JALNENIA.BIM.RevitCommonLib
         public LzDataGridViewLevel()
         {
             strip = new ContextMenuStrip();
-            ToolStripButton butt1 = new ToolStripButton("Add");
-            ToolStripButton butt2 = new ToolStripButton("Cut");
-            ToolStripButton butt3 = new ToolStripButton("Copy");
-            ToolStripButton butt4 = new ToolStripButton("Stick");
-            ToolStripButton butt5 = new ToolStripButton("Delete");
-            butt1.Click += new EventHandler(LzDataGridViewLevel_AddClick);
-            butt2.Click += new EventHandler(LzDataGridViewLevel_CutClick);
-            butt3.Click += new EventHandler(LzDataGridViewLevel_CopyClick);
-            butt4.Click += new EventHandler(LzDataGridViewLevel_StickClick);
-            butt5.Click += new EventHandler(LzDataGridViewLevel_DeleteClick);
+            ToolStripButton addButton = new ToolStripButton("Add");
+            ToolStripButton cutButton = new ToolStripButton("Cut");
+            ToolStripButton copyButton = new ToolStripButton("Copy");
+            ToolStripButton stickButton = new ToolStripButton("Stick");
+            ToolStripButton deleteButton = new ToolStripButton("Delete");
+            addButton.Click += new EventHandler(LzDataGridViewLevel_AddClick);
+            cutButton.Click += new EventHandler(LzDataGridViewLevel_CutClick);
+            copyButton.Click += new EventHandler(LzDataGridViewLevel_CopyClick);
+            stickButton.Click += new EventHandler(LzDataGridViewLevel_StickClick);
+            deleteButton.Click += new EventHandler(LzDataGridViewLevel_DeleteClick);
 
-            this.strip.Items.Add(butt1);
-            this.strip.Items.Add(butt2);
-            this.strip.Items.Add(butt3);
-            this.strip.Items.Add(butt4);
-            this.strip.Items.Add(butt5);
+            this.strip.Items.Add(addButton);
+            this.strip.Items.Add(cutButton);
+            this.strip.Items.Add(copyButton);
+            this.strip.Items.Add(stickButton);
+            this.strip.Items.Add(deleteButton);
         }
 
         /// <summary>

@@ -139,9 +139,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             DialogResult = DialogResult.OK;
             IWin32Window window = revitMain;
             SetClosingAction(null);
-            DialogResult result = ShowDialog(window);
-
-            return result;
+            return ShowDialog(window);
         }
 
         public DialogResult ShowDialogAsRevitChild(ExternalCommandData cmdData, bool sizeable = false)
@@ -254,8 +252,7 @@ namespace JALNENIA.BIM.RevitCommonLib
                 {
                     Cursor = Cursors.Default;
 
-                    System.Drawing.Point p = default(System.Drawing.Point);
-                    p = Control.MousePosition;
+                    System.Drawing.Point p = Control.MousePosition;
                     // MouseOut fires only when the pointer sits on or outside the form's screen
                     // bounds; the border line counts as outside.
                     if (p.X <= this.Location.X || p.X >= this.Location.X + this.Size.Width || p.Y <= this.Location.Y || p.Y >= this.Location.Y + this.Size.Height)
@@ -296,7 +293,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             // with the same name replaces the earlier one.
             if (control.Name != "")
             {
-                ConMem._memory[control.Name] = (Control)control;
+                ConMem._memory[control.Name] = control;
             }
         }
 
@@ -382,15 +379,15 @@ namespace JALNENIA.BIM.RevitCommonLib
             if (imgTypeControl.ListButtonViewer.Items.Count == 0)
                 return;
 
-            var item2 = imgTypeControl.ListButtonViewer.Items.Cast<ImageTypeButtonViewerItem>().FirstOrDefault(item => item.FamilySymbolName == famSymbol);
+            var symbolItem = imgTypeControl.ListButtonViewer.Items.Cast<ImageTypeButtonViewerItem>().FirstOrDefault(item => item.FamilySymbolName == famSymbol);
 
-            if (item2 == null)
+            if (symbolItem == null)
             {
                 return;
             }
 
             // Replaces any existing selection with this single item.
-            imgTypeControl.ListButtonViewer.SelectedItems = new List<object>(1) { item2 };
+            imgTypeControl.ListButtonViewer.SelectedItems = new List<object>(1) { symbolItem };
         }
     }
 }
