@@ -185,20 +185,20 @@ namespace JALNENIA.BIM.RevitCommonLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void FillPath(ref string father, TextWriter sw)
         {
-            string[] chids = Directory.GetDirectories(father);
+            string[] childFolders = Directory.GetDirectories(father);
 
-            foreach (string chid in chids)
+            foreach (string childFolder in childFolders)
             {
                 // These folders and their whole subtrees are skipped at any depth. The extension
                 // is stripped first, so "Templates.old" is skipped too. Files directly in the root
                 // are not written.
-                if (Path.GetFileNameWithoutExtension(chid).Equals("Legacy") ||
-                    Path.GetFileNameWithoutExtension(chid).Equals("Metric Library") ||
-                    Path.GetFileNameWithoutExtension(chid).Equals("Profiles") ||
-                    Path.GetFileNameWithoutExtension(chid).Equals("Templates"))
+                if (Path.GetFileNameWithoutExtension(childFolder).Equals("Legacy") ||
+                    Path.GetFileNameWithoutExtension(childFolder).Equals("Metric Library") ||
+                    Path.GetFileNameWithoutExtension(childFolder).Equals("Profiles") ||
+                    Path.GetFileNameWithoutExtension(childFolder).Equals("Templates"))
                     continue;
 
-                string[] files = Directory.GetFiles(chid);
+                string[] files = Directory.GetFiles(childFolder);
 
                 foreach (string file in files)
                 {
@@ -208,7 +208,7 @@ namespace JALNENIA.BIM.RevitCommonLib
 
                     }
                 }
-                string child = chid;
+                string child = childFolder;
                 FillPath(ref child, sw);
             }
         }

@@ -28,8 +28,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             {
                 MultiSegmentGrid mulGrid = doc.GetElement(mulEleId) as MultiSegmentGrid;
                 IEnumerable<Grid> grids = mulGrid.GetGridIds().Select(i => doc.GetElement(i) as Grid);
-                IEnumerable<ElementId> tmpIds = grids.Select(i => i.Id);
-                idsInMSG.AddRange(tmpIds);
+                idsInMSG.AddRange(grids.Select(i => i.Id));
             }
             LzFilter<Grid> lzFilter = new LzFilter<Grid>(doc);
             IEnumerable<Grid> act = lzFilter.DoFilterNotType(new ElementClassFilter(typeof(Grid)));

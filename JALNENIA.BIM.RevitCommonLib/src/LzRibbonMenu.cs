@@ -310,10 +310,10 @@ namespace JALNENIA.BIM.RevitCommonLib
             //Switch 按钮的setter
             if (item is PushButton)
             {
-                var itemNode2 = itemNode.Element("switchTo");
-                if (itemNode2 != null)
+                var switchNode = itemNode.Element("switchTo");
+                if (switchNode != null)
                 {
-                    var switchedBtn = new SwitchPushButton(item as PushButton, itemNode2, IMAGE_LOCATION);
+                    var switchedBtn = new SwitchPushButton(item as PushButton, switchNode, IMAGE_LOCATION);
                     // Keyed by item name, so a second button with the same name replaces the first
                     // entry.
                     LzRibbonMenu.SwitchPushButtonMap[item.Name] = switchedBtn;

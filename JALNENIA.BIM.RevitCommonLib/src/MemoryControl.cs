@@ -194,7 +194,7 @@ namespace JALNENIA.BIM.RevitCommonLib
             {
                 // The result reflects only the last matching node. A second node returns false
                 // because _hasMemory is already set.
-                hasMemory = this.LoadControlStates(dgvControl, xnodePre, indexs) == false ? false : true;
+                hasMemory = this.LoadControlStates(dgvControl, xnodePre, indexs);
             }
             return hasMemory;
         }
