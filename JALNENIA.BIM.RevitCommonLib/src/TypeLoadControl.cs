@@ -131,12 +131,12 @@ namespace JALNENIA.BIM.RevitCommonLib
             }
         }
 
-        private List<ElementType> GetFamilySymbols(Document m_doc, ElementId m_categoryid)
+        private List<ElementType> GetFamilySymbols(Document doc, ElementId categoryId)
         {
-            FilteredElementCollector collector = new FilteredElementCollector(m_doc);
+            FilteredElementCollector collector = new FilteredElementCollector(doc);
             // OfClass(FamilySymbol) keeps only loadable family types, so system family types of
             // the category are not listed.
-            collector.OfCategoryId(m_categoryid).OfClass(typeof(FamilySymbol));
+            collector.OfCategoryId(categoryId).OfClass(typeof(FamilySymbol));
             return collector.OfType<ElementType>().ToList();
         }
 

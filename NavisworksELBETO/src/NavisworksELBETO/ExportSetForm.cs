@@ -121,33 +121,33 @@ namespace NavisworksELBETO
         {
             ViewData ExportView3D = new ViewData();
             ExportView3D.m_listChildView = new List<ViewData>();
-            TreeNode tN = null;
+            TreeNode folderNode = null;
             SetPicture();
             foreach (Autodesk.Navisworks.Api.SavedItem savedItem in Autodesk.Navisworks.Api.Application.ActiveDocument.SavedViewpoints.RootItem.Children)
             {
                 if (savedItem is Autodesk.Navisworks.Api.SavedViewpoint savedViewpoint)
                 {
-                    TreeNode tN1 = new TreeNode
+                    TreeNode viewNode = new TreeNode
                     {
                         Text = savedViewpoint.DisplayName
                     };
                     // Tag holds the camera's index in m_Camera, so nodes and cameras must be added
                     // in the same order and m_Camera must not be reordered.
-                    tN1.Tag = m_ExportSetData.m_Camera.Count;
-                    tN1.Checked = false;
+                    viewNode.Tag = m_ExportSetData.m_Camera.Count;
+                    viewNode.Checked = false;
                     m_ExportSetData.m_Camera.Add(RevitNavisworks.AdskConversions.NavisworksCamera.CameraFromNwdSavedViewpoint(savedViewpoint));
-                    m_treeView_3DView.Nodes.Add(tN1);
+                    m_treeView_3DView.Nodes.Add(viewNode);
                     continue;
                 }
-                if (tN == null)
+                if (folderNode == null)
                 {
-                    tN = new TreeNode(((Autodesk.Navisworks.Api.FolderItem)savedItem).DisplayName);
+                    folderNode = new TreeNode(((Autodesk.Navisworks.Api.FolderItem)savedItem).DisplayName);
                 }
-                GetChildView(tN, savedItem);
+                GetChildView(folderNode, savedItem);
             }
-            if (tN != null)
+            if (folderNode != null)
             {
-                m_treeView_3DView.Nodes.Add(tN);
+                m_treeView_3DView.Nodes.Add(folderNode);
             }
         }
 
@@ -161,20 +161,20 @@ namespace NavisworksELBETO
             {
                 if (ChildSavedItem is Autodesk.Navisworks.Api.SavedViewpoint savedViewpoint)
                 {
-                    TreeNode tN = new TreeNode
+                    TreeNode viewNode = new TreeNode
                     {
                         Text = savedViewpoint.DisplayName
                     };
-                    tN.Tag = m_ExportSetData.m_Camera.Count;
-                    tN.Checked = false;
+                    viewNode.Tag = m_ExportSetData.m_Camera.Count;
+                    viewNode.Checked = false;
                     m_ExportSetData.m_Camera.Add(RevitNavisworks.AdskConversions.NavisworksCamera.CameraFromNwdSavedViewpoint(savedViewpoint));
-                    treeNode.Nodes.Add(tN);
+                    treeNode.Nodes.Add(viewNode);
                     continue;
                 }
 
-                TreeNode tNode = new TreeNode(((Autodesk.Navisworks.Api.FolderItem)ChildSavedItem).DisplayName);
-                GetChildView(tNode, ChildSavedItem);
-                treeNode.Nodes.Add(tNode);
+                TreeNode folderNode = new TreeNode(((Autodesk.Navisworks.Api.FolderItem)ChildSavedItem).DisplayName);
+                GetChildView(folderNode, ChildSavedItem);
+                treeNode.Nodes.Add(folderNode);
             }
         }
 
