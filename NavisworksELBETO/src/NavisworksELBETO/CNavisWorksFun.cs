@@ -93,94 +93,92 @@ namespace NavisworksELBETO
                                                                                   , ref List<ModelItemData> listElementData
                                                                                   , ref Dictionary<string, string> dicSysNameType)
         {
+            if (null == modelItem ||
+                modelItem.IsHidden)
             {
-                if (null == modelItem ||
-                    modelItem.IsHidden)
+                return null;
+            }
+
+            ElementsTree elementsTree = new ElementsTree();
+            // Inserts become tree nodes with their own fixed property rows and InstanceGuid as
+            // Xh; no ModelItemData is built for them.
+            if (modelItem.IsInsert)
+            {
+                elementsTree.ModelItem = modelItem;
+                elementsTree.Xh = $"{modelItem.InstanceGuid}";
+                elementsTree.SaveModelsXml = new List<ModelItemsXmlData.SaveModelsXml>
                 {
-                    return null;
-                }
+                    new ModelItemsXmlData.SaveModelsXml { key = null, value = modelItem.DisplayName },
+                    new ModelItemsXmlData.SaveModelsXml { key = "类别", value = modelItem.ClassDisplayName },
+                    new ModelItemsXmlData.SaveModelsXml { key = "基本变换", value = null },
+                    new ModelItemsXmlData.SaveModelsXml { key = "变换", value = null },
+                    new ModelItemsXmlData.SaveModelsXml { key = "SourceFile", value = null },
+                    new ModelItemsXmlData.SaveModelsXml { key = "Indentifier", value = null }
+                };
+                elementsTree.ParentElementsTree = null;
+            }
 
-                ElementsTree elementsTree = new ElementsTree();
-                // Inserts become tree nodes with their own fixed property rows and InstanceGuid as
-                // Xh; no ModelItemData is built for them.
-                if (modelItem.IsInsert)
-                {
-                    elementsTree.ModelItem = modelItem;
-                    elementsTree.Xh = $"{modelItem.InstanceGuid}";
-                    elementsTree.SaveModelsXml = new List<ModelItemsXmlData.SaveModelsXml>
-                    {
-                        new ModelItemsXmlData.SaveModelsXml { key = null, value = modelItem.DisplayName },
-                        new ModelItemsXmlData.SaveModelsXml { key = "类别", value = modelItem.ClassDisplayName },
-                        new ModelItemsXmlData.SaveModelsXml { key = "基本变换", value = null },
-                        new ModelItemsXmlData.SaveModelsXml { key = "变换", value = null },
-                        new ModelItemsXmlData.SaveModelsXml { key = "SourceFile", value = null },
-                        new ModelItemsXmlData.SaveModelsXml { key = "Indentifier", value = null }
-                    };
-                    elementsTree.ParentElementsTree = null;
-                }
+            // Children that carry a source file name are skipped, so nested file roots are not
+            // walked again.
+            foreach (ModelItem childAddin in modelItem.Children.Where(childAddin => !bIsFile(childAddin)))
+            {
+                elementsTree.ChildrenElementsTree.Add(GetElesTree(dicLzCat, childAddin, listPro, ref listElementData, ref dicSysNameType));
+            }
+            // Null results from skipped children are removed here; later code counts
+            // ChildrenElementsTree to decide whether this node stays.
+            elementsTree.ChildrenElementsTree = elementsTree.ChildrenElementsTree.Where(f => null != f).ToList();
 
-                // Children that carry a source file name are skipped, so nested file roots are not
-                // walked again.
-                foreach (ModelItem childAddin in modelItem.Children.Where(childAddin => !bIsFile(childAddin)))
-                {
-                    elementsTree.ChildrenElementsTree.Add(GetElesTree(dicLzCat, childAddin, listPro, ref listElementData, ref dicSysNameType));
-                }
-                // Null results from skipped children are removed here; later code counts
-                // ChildrenElementsTree to decide whether this node stays.
-                elementsTree.ChildrenElementsTree = elementsTree.ChildrenElementsTree.Where(f => null != f).ToList();
-
-                // GetModelItemData returns null for items without geometry or with a bounding box
-                // volume at or below Settings.MinimumSizeMetric.
-                ModelItemData modelItemData = modelItem.IsInsert ? null : GetModelItemData(modelItem, dicLzCat, listPro, ref dicSysNameType);
-                if (modelItem.IsInsert || elementsTree.ChildrenElementsTree.Count > 0)
-                {
-                    if (!modelItem.IsInsert && null != modelItemData)
-                    {
-                        elementsTree.Xh = $"{modelItemData.m_strTypeID}";
-                        elementsTree.ModelItem = modelItem;
-                        elementsTree.ChildrenModelItemData = new List<ModelItemData> { modelItemData };
-                        elementsTree.SaveModelsXml = SaveModelsXmlByModelItem.Convert(modelItem, dicLzCat);
-                        elementsTree.ModelItemData = modelItemData;
-
-                        foreach (ElementsTree ChildElementsTree in elementsTree.ChildrenElementsTree)
-                        {
-                            ChildElementsTree.ParentElementsTree = elementsTree;
-                        }
-                    }
-
-                    // modelItemData is null for a non-insert parent that has kept children but no
-                    // geometry; such a node stays with its children.
-                    if (!modelItem.IsInsert && null != modelItemData)
-                    {
-                        switch (modelItemData.m_strCategoryTreeName)
-                        {
-                            // Items with no discipline or system type name are dropped along with
-                            // their kept children.
-                            case null:
-                                return null;
-                            // "专业" nodes are returned without being added to listElementData.
-                            case "专业":
-                                return elementsTree;
-                        }
-                    }
-
-                    // For inserts and parents without data this adds a null entry to the list.
-                    listElementData.Add(modelItemData);
-                    return elementsTree;
-                }
-
-                // Leaf items are kept only when they have data and pass bIsEle.
-                if (null != modelItemData && bIsEle(modelItem, listPro))
+            // GetModelItemData returns null for items without geometry or with a bounding box
+            // volume at or below Settings.MinimumSizeMetric.
+            ModelItemData modelItemData = modelItem.IsInsert ? null : GetModelItemData(modelItem, dicLzCat, listPro, ref dicSysNameType);
+            if (modelItem.IsInsert || elementsTree.ChildrenElementsTree.Count > 0)
+            {
+                if (!modelItem.IsInsert && null != modelItemData)
                 {
                     elementsTree.Xh = $"{modelItemData.m_strTypeID}";
                     elementsTree.ModelItem = modelItem;
-                    elementsTree.ChildrenModelItemData = new List<ModelItemData>() { modelItemData };
+                    elementsTree.ChildrenModelItemData = new List<ModelItemData> { modelItemData };
                     elementsTree.SaveModelsXml = SaveModelsXmlByModelItem.Convert(modelItem, dicLzCat);
+                    elementsTree.ModelItemData = modelItemData;
 
-                    listElementData.Add(modelItemData);
-
-                    return elementsTree;
+                    foreach (ElementsTree ChildElementsTree in elementsTree.ChildrenElementsTree)
+                    {
+                        ChildElementsTree.ParentElementsTree = elementsTree;
+                    }
                 }
+
+                // modelItemData is null for a non-insert parent that has kept children but no
+                // geometry; such a node stays with its children.
+                if (!modelItem.IsInsert && null != modelItemData)
+                {
+                    switch (modelItemData.m_strCategoryTreeName)
+                    {
+                        // Items with no discipline or system type name are dropped along with
+                        // their kept children.
+                        case null:
+                            return null;
+                        // "专业" nodes are returned without being added to listElementData.
+                        case "专业":
+                            return elementsTree;
+                    }
+                }
+
+                // For inserts and parents without data this adds a null entry to the list.
+                listElementData.Add(modelItemData);
+                return elementsTree;
+            }
+
+            // Leaf items are kept only when they have data and pass bIsEle.
+            if (null != modelItemData && bIsEle(modelItem, listPro))
+            {
+                elementsTree.Xh = $"{modelItemData.m_strTypeID}";
+                elementsTree.ModelItem = modelItem;
+                elementsTree.ChildrenModelItemData = new List<ModelItemData>() { modelItemData };
+                elementsTree.SaveModelsXml = SaveModelsXmlByModelItem.Convert(modelItem, dicLzCat);
+
+                listElementData.Add(modelItemData);
+
+                return elementsTree;
             }
 
             return null;
